@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Two-valued state with no other members; a value outside normal and armed can only come from a
+/// cast.
+/// </summary>
+public enum ButtonState{
+	normal,
+	armed
+}
+
+/// <summary>
+/// Handlers take no arguments, so subscribers get no details about the event.
+/// </summary>
+public delegate void SpawnedEnemiesLeaveEventHandler (); 

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PrefabReference : MonoBehaviour
+{
+    public GameObject[] prefabs;
+}
