@@ -9,7 +9,3 @@ public enum ButtonState{
 	armed
 }
 
-/// <summary>
-/// Handlers take no arguments, so subscribers get no details about the event.
-/// </summary>
-public delegate void SpawnedEnemiesLeaveEventHandler (); 

@@ -80,7 +80,7 @@ public class CreditsRolling : MonoBehaviour {
 	}
 	
 	private void OnCreditsFinish(){
-		SendMessage("LoadLevel","BRARIMEXTitle");
+		SendMessage("LoadLevel","TSGTitle");
 	}
 	
 	public void LoadXML(TextAsset file)

@@ -1,0 +1,26 @@
+// What the tests share: a fresh start of the player in a data folder of its own. The engine and
+// the game keep static state, so the tests run one at a time.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+	/// <summary>Starts the player afresh, as the host does, with empty data.</summary>
+	public static string Start()
+	{
+		Engine.Reset();
+		Engine.echo = false;
+		string data = Path.Combine(Path.GetTempPath(), "tsg-test-" + Guid.NewGuid().ToString("N"));
+		Program.Start(data);
+		return data;
+	}
+
+	public static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++) Engine.RunFor(0.001f);
+	}
+}
