@@ -124,7 +124,7 @@ public class InputScript
 
 	public void Play()
 	{
-		foreach (KeyValuePair<float, string[]> step in steps.Where(s => s.Key <= Time.time).OrderBy(s => s.Key).ToArray())
+		foreach (KeyValuePair<float, string[]> step in steps.Where(s => s.Key <= Time.realtimeSinceStartup).OrderBy(s => s.Key).ToArray())
 		{
 			steps.Remove(step);
 			string[] w = step.Value;

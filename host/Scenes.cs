@@ -7,6 +7,7 @@ public static class Scenes
 	public static void Register()
 	{
 		Engine.RegisterScene("TSGCredits", Credits);
+		Levels.Register();
 	}
 
 	// Credits: CreditsRolling rolls the lines of the credits XML up the screen, then asks for the title.

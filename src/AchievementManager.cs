@@ -1,5 +1,4 @@
 using System;
-using BRARIMEXSystemNS;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -39,7 +38,7 @@ public class AchievementManager : MonoBehaviour {
     /// </summary>
     public void RecordDifficultyCompletion() {
         // Same key format that CheckAllDifficultyAchievement reads back for difficulties 0 to 3.
-        PlayerPrefs.SetInt( "level" + currentLevel + "difficulty" + BRARIMEXSystem.difficulty , 1 );
+        PlayerPrefs.SetInt( "level" + currentLevel + "difficulty" + TSGSystem.difficulty , 1 );
     }
 
     /// <summary>

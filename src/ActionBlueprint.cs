@@ -56,10 +56,10 @@ public class ActionBlueprint
         try
         {
             // Time is "measure:beat", e.g. "4:2.5" gives measure 4 and beat 2.5.
-            string[] timeData = BRARIMEXSystem.GetAttribute(action, "time").Split(':');
+            string[] timeData = TSGSystem.GetAttribute(action, "time").Split(':');
             this.measure = System.Convert.ToInt32(timeData[0]);
             this.beat = System.Convert.ToSingle(timeData[1]);
-            this.name = BRARIMEXSystem.GetAttribute(action, "type");
+            this.name = TSGSystem.GetAttribute(action, "type");
             if (action.HasAttribute("projectile"))
             {
                 this.projectileName = action.GetAttribute("projectile");
@@ -70,11 +70,11 @@ public class ActionBlueprint
             }
             if (action.HasAttribute("duration"))
             {
-                string durationData = BRARIMEXSystem.GetAttribute(action, "duration");
+                string durationData = TSGSystem.GetAttribute(action, "duration");
                 // A duration without a colon is ignored and falls back to 0.2 beats.
                 if (durationData.Contains(":"))
                 {
-                    string[] splitDurationData = BRARIMEXSystem.GetAttribute(action, "duration").Split(':');
+                    string[] splitDurationData = TSGSystem.GetAttribute(action, "duration").Split(':');
                     this.durationMeasure = System.Convert.ToInt32(splitDurationData[0]);
                     this.durationBeat = System.Convert.ToSingle(splitDurationData[1]);
                 }

@@ -161,7 +161,7 @@ public class DartingEnemyBehavior : EnemyBehavior
 			}
 		}
 		
-		if( parentEnemyGroup.GetGroupMoveType() == EnemyGroupBehavior.TYPE_DETACHED )
+		if( ((EnemyGroup)parentGroup).GetGroupMoveType() == EnemyGroup.MoveType.Individual )
 			state = EnemyState.Shoot;
 	}
 }

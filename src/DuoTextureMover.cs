@@ -34,9 +34,9 @@ public class DuoTextureMover : MonoBehaviour {
 			if(isVertical){
 				// Speed in units per second scales with tile size and divides by the world scroll
 				// speed; zero multiplier stops it.
-				tilesPerSec = worldSpeedMulti/BRARIMEXSystem.GetWorldScrollSpeed()*tex.transform.localScale.z;
+				tilesPerSec = worldSpeedMulti/TSGSystem.GetWorldScrollSpeed()*tex.transform.localScale.z;
 			}else{
-				tilesPerSec = worldSpeedMulti/BRARIMEXSystem.GetWorldScrollSpeed()*tex.transform.localScale.x;
+				tilesPerSec = worldSpeedMulti/TSGSystem.GetWorldScrollSpeed()*tex.transform.localScale.x;
 			}
 		}else{
 			tilesPerSec = 0;

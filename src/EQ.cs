@@ -18,7 +18,7 @@ public class EQ : MonoBehaviour {
 	void Start () {
 		
 		// Turned off on these platforms; Spike would then throw on the null array.
-		if(BRARIMEXSystem.currentPlatform == BRARIMEXSystem.PlatformEnum.IOS || BRARIMEXSystem.currentPlatform == BRARIMEXSystem.PlatformEnum.AndroidGalaxy){
+		if(TSGSystem.currentPlatform == TSGSystem.PlatformEnum.IOS || TSGSystem.currentPlatform == TSGSystem.PlatformEnum.AndroidGalaxy){
 			enabled = false;
 			return;
 		}

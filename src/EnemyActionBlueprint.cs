@@ -23,10 +23,10 @@ public class EnemyActionBlueprint : ActionBlueprint
         this.element = action;
         try
         {
-            string[] timeData = BRARIMEXSystem.GetAttribute(action, "time").Split(':');
+            string[] timeData = TSGSystem.GetAttribute(action, "time").Split(':');
             this.measure = System.Convert.ToInt32(timeData[0]);
             this.beat = System.Convert.ToSingle(timeData[1]);
-            this.name = BRARIMEXSystem.GetAttribute(action, "type");
+            this.name = TSGSystem.GetAttribute(action, "type");
         }
         catch
         {

@@ -285,9 +285,9 @@ public class EnemyGroup : RecyclableGroup
 		// We're dependent upon a path, recalculate based on enemy at the lead
 		if(groupMoveType == MoveType.Coordinated && livingMembers.Count > 0)
 		{
-			foreach (EnemyBehavior member in livingMembers)
+			foreach (EnemyBehavior livingMember in livingMembers)
 			{
-				leader = member;
+				leader = livingMember;
 				break;
 			}
 		}

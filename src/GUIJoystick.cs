@@ -27,7 +27,7 @@ public class GUIJoystick : MonoBehaviour {
 		nubWidth = s.width;
 		nubHeight = s.height;
 		// Drag reach in screen units; the nub travels at most half of it.
-		nubRange = 140f*BRARIMEXSystem.platformSizeScale;
+		nubRange = 140f*TSGSystem.platformSizeScale;
 	}
 	
 	void Update()

@@ -46,7 +46,7 @@ public class GameGUIController : MonoBehaviour {
 		
 			// Only the first touch is tested against the swap button, so a second finger on it
 			// does not block placing the stick.
-			if (Input.touches.Length > 0 && retroMode && !BRARIMEXSystem.isPaused && !weaponSwap.GetComponent<GuiButton>().HitTest(new Vector2(Input.touches[0].position.x, Input.touches[0].position.y))) {
+			if (Input.touches.Length > 0 && retroMode && !TSGSystem.isPaused && !weaponSwap.GetComponent<GuiButton>().HitTest(new Vector2(Input.touches[0].position.x, Input.touches[0].position.y))) {
 					foreach(Touch aTouch in Input.touches){
 						// Only the first qualifying touch places the stick; userTouching stays
 						// true until release, so later touches and finger movement are ignored.
@@ -86,7 +86,7 @@ public class GameGUIController : MonoBehaviour {
 		
 	  if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.OSXPlayer) {
 			
-			if (Input.GetMouseButton(0) && retroMode && !BRARIMEXSystem.isPaused && !weaponSwap.GetComponent<GuiButton>().HitTest(new Vector2(Input.mousePosition.x, Input.mousePosition.y))) {
+			if (Input.GetMouseButton(0) && retroMode && !TSGSystem.isPaused && !weaponSwap.GetComponent<GuiButton>().HitTest(new Vector2(Input.mousePosition.x, Input.mousePosition.y))) {
 
 						if (!userTouching) {
 							

@@ -32,7 +32,7 @@ public class GameSpriteGUI : MonoBehaviour {
 	public void Setup() {
 		// An empty first path skips setup and leaves mySprite unset; an empty array throws here.
 		if(pathReference[0] != string.Empty){
-			myDict = BRARIMEXSystem.mgrToDimensionsDict[mySpriteManager];
+			myDict = TSGSystem.mgrToDimensionsDict[mySpriteManager];
 			myRect = myDict[pathReference[0]];
 			
 			// For a rect (10, 20, 32, 16) this passes size 32x16 and offset (10, 36).

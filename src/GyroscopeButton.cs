@@ -43,7 +43,7 @@ public class GyroscopeButton : MonoBehaviour {
 		UpdateTexture();
 		
 		if(InputOptionManager.GetIsGyroscopeOn()){
-			BRARIMEXSystem.GetInstance().ShowAccelerometerGUI(true);
+			TSGSystem.GetInstance().ShowAccelerometerGUI(true);
 		}
 		
 			

@@ -105,9 +105,9 @@ public class HighScore : MonoBehaviour {
 
 		// The recorded difficulty only ever rises.
 		int highestDifficultyPlayed = PlayerPrefs.GetInt(currentLevel + "_HighestDifficulty");
-		if(BRARIMEXSystem.difficulty > highestDifficultyPlayed){
+		if(TSGSystem.difficulty > highestDifficultyPlayed){
 			//if you played a higher difficulty than you have on record and you won...
-			PlayerPrefs.SetInt(currentLevel + "_HighestDifficulty", BRARIMEXSystem.difficulty);
+			PlayerPrefs.SetInt(currentLevel + "_HighestDifficulty", TSGSystem.difficulty);
 			TriggerDifficultyAchievement();
 		}
 
@@ -182,7 +182,7 @@ public class HighScore : MonoBehaviour {
 		string difficultyName = string.Empty;
 		// Only difficulties 1 and 2 earn an unlock message; any other value leaves gotAchievement
 		// false.
-		switch(BRARIMEXSystem.difficulty){
+		switch(TSGSystem.difficulty){
 			case 1:
 				gotAchievement = true;
 				difficultyName = "Hard";
@@ -195,7 +195,7 @@ public class HighScore : MonoBehaviour {
 		
 		
 		if(gotAchievement){
-			BRARIMEXSystem.GetInstance().ShowAchievementGUI(true);
+			TSGSystem.GetInstance().ShowAchievementGUI(true);
 			
 			AchievementStrip.instance.InitializeWithText("Unlocked new difficulty: " + difficultyName + "!");
 			

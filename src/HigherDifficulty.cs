@@ -1,5 +1,5 @@
 /*
- * Sets a difficulty button's textures from BRARIMEXSystem.difficulty at Start: 0 shows medium, 1
+ * Sets a difficulty button's textures from TSGSystem.difficulty at Start: 0 shows medium, 1
  * hard, 2 crazy, and 3 crazy but always disabled and darkened.
  */
 using UnityEngine;
@@ -20,7 +20,7 @@ public class HigherDifficulty : MonoBehaviour {
 		if(button != null){
 
 		
-			switch(BRARIMEXSystem.difficulty){
+			switch(TSGSystem.difficulty){
 				case 0:
 					button.guiTexture.texture = med;
 					button.textures.normal = med;
@@ -31,7 +31,7 @@ public class HigherDifficulty : MonoBehaviour {
 					// above the record for the loaded scene. E.g. difficulty 2 with a record of 1
 					// locks it. HighScore writes that record under ToLevelLoader.levelToLoad, so
 					// the lock only lifts when both name the same level.
-					if(checkForUnlocked && BRARIMEXSystem.difficulty > PlayerPrefs.GetInt(Application.loadedLevelName + "_HighestDifficulty")){
+					if(checkForUnlocked && TSGSystem.difficulty > PlayerPrefs.GetInt(Application.loadedLevelName + "_HighestDifficulty")){
 										//if you can select "hard" but the highest difficulty you've played is 0, then you're trying that "hack" lol.
 						button.enabled = false;
 						// Multiplies the texture colour to a quarter brightness to mark it locked.
@@ -44,7 +44,7 @@ public class HigherDifficulty : MonoBehaviour {
 					button.textures.armed = hardDown;
 				break;
 				case 2:
-					if(checkForUnlocked && BRARIMEXSystem.difficulty > PlayerPrefs.GetInt(Application.loadedLevelName + "_HighestDifficulty")){
+					if(checkForUnlocked && TSGSystem.difficulty > PlayerPrefs.GetInt(Application.loadedLevelName + "_HighestDifficulty")){
 						button.enabled = false;
 						button.guiTexture.color = new Color(0.25f,0.25f,0.25f,1.0f);
 					}

@@ -17,7 +17,7 @@ public class PumpkinCatapultBehavior : SingleUseBehavior
     {
         base.Awake();
         // Scales the blast radius with the platform; at a scale of 2 the 125 becomes 250.
-        radius = (int)(radius * BRARIMEXSystem.platformSizeScale);
+        radius = (int)(radius * TSGSystem.platformSizeScale);
         behaviorName = "PumpkinCatapult";
         prefabTag = "pumpkinProjectile";
         int stalkerLayer = LayerMask.NameToLayer("Stalker_Enemy");
@@ -111,7 +111,7 @@ public class PumpkinCatapultBehavior : SingleUseBehavior
             // Y one in 150 to 449.
             float randomXOffest = Random.Range(-120, 120); // Create a random offset for where the pumpkin will explode
             float randomYOffset = Random.Range(150, 450); // also a random y offset
-            playerObject = BRARIMEXSystem.player.gameObject; // Get the player object
+            playerObject = TSGSystem.player.gameObject; // Get the player object
             Vector3 playerPosition = playerObject.transform.position; // Get the player's position for good measure
             // Subtracts the X offset and adds the Y offset to Z, placing the target ahead of the
             // player; e.g. with the player at (0,0,0), offsets 40 and 300 give (-40,0,300).

@@ -53,7 +53,7 @@ public class RhythmTimer : MonoBehaviour {
 			// Aligns to the most recent whole pattern since the current verse began; with a
 			// 2-measure pattern 5 s into the verse and 2 s per pattern, it lands at verse start +
 			// 4.
-			referenceMeasure = SongManager.GetCurVerseStartMeasure() + totalMeasures * (int)((SongManager.songStopWatch.ElapsedMilliseconds * (1.0f / 1000.0f) - SongManager.ToSeconds(SongManager.GetCurVerseStartMeasure() - 1)) / SongManager.ToSeconds(totalMeasures, totalBeats));
+			referenceMeasure = SongManager.GetCurVerseStartMeasure() + totalMeasures * (int)((SongManager.songStopWatch.ElapsedMilliseconds * (1.0f / 1000.0f) - SongManager.ToSeconds(SongManager.GetCurVerseStartMeasure() - 1, 0)) / SongManager.ToSeconds(totalMeasures, totalBeats));
 			List<ActionBlueprint> doNow = new List<ActionBlueprint>();
 			// Skips forward whole patterns while the song is already past the pattern's end, and
 			// collects the last group of actions sharing a measure and beat.

@@ -105,27 +105,27 @@ public class ScoreboardManager : MonoBehaviour
 		
 		// Row spacing per device so stars line up with text rows; unlisted platforms use the
 		// iPhone value.
-		if (SceneResize.currentPlatform == SceneResize.PlatformEnum.iPad) {
+		if (TSGSystem.currentPlatform == TSGSystem.PlatformEnum.iPad) {
 			
 			verticalSpace = VERT_SPACE;
 			
-		}else if(SceneResize.currentPlatform == SceneResize.PlatformEnum.AndroidFire) {
+		}else if(TSGSystem.currentPlatform == TSGSystem.PlatformEnum.AndroidFire) {
 			
 			verticalSpace = VERT_SPACE_FIRE;
 			
-		}else if(SceneResize.currentPlatform == SceneResize.PlatformEnum.AndroidNexus) {
+		}else if(TSGSystem.currentPlatform == TSGSystem.PlatformEnum.AndroidNexus) {
 			
 			verticalSpace = VERT_SPACE_NEXUS;
 			
-		}else if(SceneResize.currentPlatform == SceneResize.PlatformEnum.AndroidGalaxy) {
+		}else if(TSGSystem.currentPlatform == TSGSystem.PlatformEnum.AndroidGalaxy) {
 			
 			verticalSpace = VERT_SPACE_GALAXY;
 			
-		}else if(SceneResize.currentPlatform == SceneResize.PlatformEnum.iPad3) {
+		}else if(TSGSystem.currentPlatform == TSGSystem.PlatformEnum.iPad3) {
 			
 			verticalSpace = VERT_SPACE;
 			
-		}else if(SceneResize.currentPlatform ==  SceneResize.PlatformEnum.AndroidLegendTall) {
+		}else if(TSGSystem.currentPlatform ==  TSGSystem.PlatformEnum.AndroidLegendTall) {
 			
 			verticalSpace = VERT_SPACE_LEGENDTALL;
 			

@@ -123,6 +123,7 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public bool mute;
+		public bool playOnAwake = true;
 		public float volume = 1;
 		bool playing;
 		float startedAt;

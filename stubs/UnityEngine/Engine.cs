@@ -64,11 +64,9 @@ namespace UnityEngine
 		/// <summary>Forgets every object, scene, prefab and timer: a new start of the player.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in objects)
-			{
-				go.destroyed = true;
-				foreach (Component c in go.components) c.destroyed = true;
-			}
+			// As the player quits: everything is destroyed, with OnDisable and OnDestroy.
+			foreach (GameObject go in objects.ToArray())
+				if (go.transform.parent == null) DestroyNow(go);
 			objects.Clear(); sceneBuilders.Clear(); bundleScenes.Clear(); Resources.Forget(); PlayerPrefs.Forget(); sceneOrder.Clear(); prefabs.Clear();
 			pendingAwake.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
 			pendingAdditive.Clear(); pendingLevel = null; building = 0;
@@ -511,8 +509,8 @@ namespace UnityEngine
 		public static void RunFor(float seconds)
 		{
 			if (clock == null) { clock = Stopwatch.StartNew(); lastFrameAt = 0; }
-			float end = Time.time + seconds;
-			while (Time.time < end) Frame();
+			float end = Time.realtimeSinceStartup + seconds;
+			while (Time.realtimeSinceStartup < end) Frame();
 		}
 
 		static void Frame()
@@ -521,14 +519,17 @@ namespace UnityEngine
 			double wait = lastFrameAt + frame - clock.Elapsed.TotalSeconds;
 			if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
 			double now = clock.Elapsed.TotalSeconds;
-			Time.deltaTime = (float)Math.Min(now - lastFrameAt, 0.1);
+			float realDelta = (float)Math.Min(now - lastFrameAt, 0.1);
 			lastFrameAt = now;
+			Time.realtimeSinceStartup += realDelta;
+			Time.deltaTime = realDelta * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Time.frameCount++;
 
 			if (beforeFrame != null) beforeFrame();
 			Input.BeginFrame();
 
+			StartPending();
 			float frameTime = Time.time, frameDelta = Time.deltaTime;
 			while (Time.fixedTime + Time.fixedDeltaTime <= frameTime)
 			{
@@ -544,13 +545,7 @@ namespace UnityEngine
 
 			MouseEvents();
 
-			MonoBehaviour[] toStart;
-			while ((toStart = Running().Where(mb => !mb.started).ToArray()).Length > 0)
-				foreach (MonoBehaviour mb in toStart)
-				{
-					mb.started = true;
-					Call(mb, "Start", null, false);
-				}
+			StartPending();
 			foreach (MonoBehaviour mb in Running()) if (mb.started) Call(mb, "Update", null, false);
 			RunInvokes();
 			RunCoroutines(null);
@@ -572,6 +567,18 @@ namespace UnityEngine
 				pendingLevel = null;
 				DoLoad(level, false);
 			}
+		}
+
+		// Start comes before a behaviour's first FixedUpdate or Update.
+		static void StartPending()
+		{
+			MonoBehaviour[] toStart;
+			while ((toStart = Running().Where(mb => !mb.started).ToArray()).Length > 0)
+				foreach (MonoBehaviour mb in toStart)
+				{
+					mb.started = true;
+					Call(mb, "Start", null, false);
+				}
 		}
 
 		static MonoBehaviour[] Running()

@@ -92,6 +92,7 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
+		public Transform transform { get { return collider.transform; } }
 		public Vector3 point { get; internal set; }
 		public float distance { get; internal set; }
 	}

@@ -12,11 +12,13 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
 		public static float fixedDeltaTime = 0.02f;
+		public static float timeScale = 1;
+		public static float realtimeSinceStartup { get; internal set; }
 		public static float fixedTime { get; internal set; }
 		public static int frameCount { get; internal set; }
 		internal static float levelLoadedAt;
 		public static float timeSinceLevelLoad { get { return time - levelLoadedAt; } }
-		internal static void Reset() { time = deltaTime = fixedTime = levelLoadedAt = 0; frameCount = 0; }
+		internal static void Reset() { time = deltaTime = fixedTime = levelLoadedAt = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
 	}
 
 	public static class Debug

@@ -53,7 +53,16 @@ namespace UnityEngine
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
+		// Setting forward turns the transform to face along it, with no roll.
+		public Vector3 forward
+		{
+			get { return rotation * Vector3.forward; }
+			set
+			{
+				Vector3 v = value.normalized;
+				rotation = Quaternion.Euler(-Mathf.Asin(v.y) * Mathf.Rad2Deg, Mathf.Atan2(v.x, v.z) * Mathf.Rad2Deg, 0);
+			}
+		}
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 

@@ -1,0 +1,271 @@
+// The level scenes and their prefabs: the level system, the player with its weapons and inputs,
+// the camera, the backdrop, the borders, the level's GUI and every prefab its song recycles.
+// World units are screen pixels: the camera looks down on the XZ plane with its centre at the
+// middle of the 768 x 1024 screen.
+using System.Collections.Generic;
+using System.Xml;
+using UnityEngine;
+
+public static class Levels
+{
+	const int Dead = 8, Enemy = 9, EnemyBullet = 10, PlayerBullet = 11, Powerup = 12, Player = 13, Gui = 14, Sticky = 15, DeathBall = 16;
+
+	/// <summary>The layer names and which layers touch, as the project's settings hold them.</summary>
+	public static void LayerSettings()
+	{
+		string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "", "", "", "Dead", "Enemy", "EnemyBullet", "PlayerBullet", "Powerup", "Player", "GUI", "StickyBullet", "DeathBall", "Stalker_Enemy" };
+		names.CopyTo(LayerMask.layerNames, 0);
+		int[,] touching = { { 0, EnemyBullet }, { 0, PlayerBullet }, { 0, Powerup }, { 0, Sticky }, { 0, DeathBall },
+			{ Enemy, Enemy }, { Enemy, PlayerBullet }, { Enemy, Player }, { Enemy, Sticky }, { Enemy, DeathBall }, { EnemyBullet, PlayerBullet },
+			{ EnemyBullet, Player }, { EnemyBullet, Sticky }, { PlayerBullet, Sticky }, { Player, Powerup }, { Player, Sticky }, { Player, DeathBall } };
+		for (int a = 0; a < 32; a++)
+			for (int b = 0; b < 32; b++)
+				Physics.IgnoreLayerCollision(a, b, true);
+		for (int i = 0; i < touching.GetLength(0); i++)
+			Physics.IgnoreLayerCollision(touching[i, 0], touching[i, 1], false);
+	}
+
+	public static void Register()
+	{
+		LayerSettings();
+		Engine.RegisterScene("TSG_1", () => Level("TSG_1", new[] { "enemyA", "enemyB", "enemyC" },
+			new[] { "bulletA", "bulletE", "bulletD", "bulletS" }, new[] { "health_pickup", "weapon_seeker", "weapon_pulse" }, typeof(GatlingBehavior), "gatling",
+			new[] { typeof(SeekerBehavior), typeof(PulseGunBehavior) }, new[] { "seeker", "pulse" }));
+		Engine.RegisterScene("TSG_2", () => Level("TSG_2", new[] { "enemyD", "enemyE", "enemyA" },
+			new[] { "bulletR", "bulletL", "bulletV", "bulletA", "bulletS" }, new[] { "health_pickup", "weapon_lightning", "weapon_vortex" }, typeof(RavenGunBehavior), "raven",
+			new[] { typeof(LightningGunBehavior), typeof(VortexGunBehavior) }, new[] { "lightning", "vortex" }));
+	}
+
+	static void Level(string level, string[] enemies, string[] bullets, string[] pickups, System.Type firstWeapon, string firstWeaponName, System.Type[] otherWeapons, string[] otherWeaponNames)
+	{
+		GameObject cam = Scenes.MainCamera();
+		cam.transform.position = new Vector3(384, 500, 512);
+		cam.camera.orthographicSize = 512;
+		GameObject guiCam = Scenes.Obj("GUI Camera", 384, 500, 512);
+		guiCam.tag = "GUICamera";
+		guiCam.transform.rotation = Quaternion.Euler(90, 0, 0);
+		Scenes.Add<Camera>(guiCam).orthographicSize = 512;
+
+		TextAsset sheet = Scenes.Load<TextAsset>("Sprites/" + level);
+		TextAsset guiSheet = Scenes.Load<TextAsset>("Sprites/GUI");
+		SpriteManager sprites = SheetManager("Sprites");
+		SpriteManager guiSprites = SheetManager("GUI Sprites");
+
+		GameObject systemObject = Scenes.Obj("TSGSystem");
+		TSGSystem system = Scenes.Add<TSGSystem>(systemObject);
+		system.songXML = Scenes.Load<TextAsset>("Songs/" + level);
+		system.spriteManagers = new[] { sprites, guiSprites };
+		system.spriteSheets = new[] { sheet, guiSheet };
+
+		List<GameObject> prefabs = new List<GameObject>();
+		foreach (string enemy in enemies) prefabs.Add(EnemyPrefab(sheet, enemy));
+		foreach (string bullet in bullets) prefabs.Add(BulletPrefab(sheet, bullet));
+		foreach (string pickup in pickups) prefabs.Add(PickupPrefab(sheet, pickup));
+		prefabs.Add(Entity(sheet, "explosion", "explosion", Dead, typeof(ExplosionBehavior), 0));
+		foreach (string obstacle in new[] { "obstacleSmall", "obstacleMed", "obstacleLg" })
+		{
+			GameObject o = Entity(sheet, obstacle, obstacle, Enemy, typeof(ObstacleBehavior), obstacle == "obstacleSmall" ? 20 : obstacle == "obstacleMed" ? 34 : 50);
+			o.GetComponent<ObstacleBehavior>().maxHealth = obstacle == "obstacleSmall" ? 3 : obstacle == "obstacleMed" ? 6 : 10;
+			prefabs.Add(o);
+		}
+		system.prefabs = prefabs.ToArray();
+
+		// The player and its weapons.
+		GameObject ship = Scenes.Obj("Player", 384, 0, 150);
+		ship.tag = "player";
+		ship.layer = Player;
+		Animations(ship, sheet, "player");
+		Collider(ship, 18);
+		PlayerBehavior player = Scenes.Add<PlayerBehavior>(ship);
+		player.maxHealth = 30;
+		WeaponBehavior weapon = (WeaponBehavior)ship.AddComponent(firstWeapon);
+		weapon.ChangeBehavior(firstWeaponName);
+		player.curWeapon = weapon;
+		for (int i = 0; i < otherWeapons.Length; i++)
+			((WeaponBehavior)ship.AddComponent(otherWeapons[i])).ChangeBehavior(otherWeaponNames[i]);
+		system.playerBehavior = player;
+
+		// The inputs: the mouse-dragged joystick (which also reads the axes), the touch screen and the tilt.
+		GameObject stick = Scenes.Obj("Joystick", 110, 25, 110);
+		stick.layer = Gui;
+		GameSpriteGUI stickSprite = Scenes.Add<GameSpriteGUI>(stick);
+		stickSprite.mySpriteManager = guiSprites;
+		stickSprite.pathReference = new[] { "joystick/idle" };
+		player.joystick = Scenes.Add<GUIJoystick>(stick);
+		player.gyroscope = Scenes.Add<GyroscopeInput>(Scenes.Obj("Tilt Input"));
+
+		// The GUI: score, kills, health, pause and resume, the weapon swap, the sticks.
+		player.scoreText = Scenes.Text("Score", 0.03f, 0.98f, "").GetComponent<GUIText>();
+		player.killText = Scenes.Text("Kills", 0.4f, 0.98f, "").GetComponent<GUIText>();
+		player.healthText = Scenes.Text("Health", 0.75f, 0.98f, "").GetComponent<GUIText>();
+		Button("Pause Button", 0.94f, 0.9f, "pause", systemObject, "Pause");
+		Button("Swap Button", 0.9f, 0.1f, "swap", ship, "SwapWeapons");
+		GameObject pause = Scenes.Obj("Pause Screen");
+		Scenes.Text("Paused", 0.42f, 0.6f, "PAUSED", pause.transform);
+		Button("Resume Button", 0.5f, 0.5f, "resume", systemObject, "Resume").transform.parent = pause.transform;
+		system.pauseScreen = pause;
+		GameObject results = Scenes.Obj("Results Screen");
+		Scenes.Text("Song Over", 0.35f, 0.55f, "SONG OVER", results.transform);
+		system.resultsScreen = results;
+		GameGUIController sticks = Scenes.Add<GameGUIController>(Scenes.Obj("GUI Controller"));
+		sticks.moveStick = Texture("Move Stick", 2, 2, "stick").transform;
+		sticks.aimStick = Texture("Aim Stick", 2, 2, "stick").transform;
+		sticks.weaponSwap = GameObject.Find("Swap Button").transform;
+		TouchScreenMovement touch = Scenes.Add<TouchScreenMovement>(Scenes.Obj("Touch Screen"));
+		touch.playerBehavior = player;
+		touch.pauseScreen = pause;
+		touch.resumeButton = GameObject.Find("Resume Button").guiTexture;
+		player.touchScreen = touch;
+		pause.SetActiveRecursively(false);
+		results.SetActiveRecursively(false);
+
+		// The scrolling backdrop, the obstacles and the borders that take shots leaving the field.
+		DuoTextureMover backdrop = Scenes.Add<DuoTextureMover>(Scenes.Obj("Backdrop"));
+		backdrop.tex = Scenes.Obj("Backdrop A", 384, -10, 512);
+		backdrop.tex.transform.localScale = new Vector3(768, 1, 1024);
+		backdrop.tex2 = Scenes.Obj("Backdrop B", 384, -10, 512);
+		ObstacleSpawner spawner = Scenes.Add<ObstacleSpawner>(Scenes.Obj("Obstacle Spawner"));
+		spawner.spawnIntervalLow = 8;
+		spawner.spawnIntervalHigh = 14;
+		Border("Top Border", 384, 1024 + 120, 1200, 60);
+		Border("Bottom Border", 384, -120, 1200, 60);
+		Border("Left Border", -120, 512, 60, 1400);
+		Border("Right Border", 768 + 120, 512, 60, 1400);
+	}
+
+	static SpriteManager SheetManager(string name)
+	{
+		LinkedSpriteManager manager = Scenes.Add<LinkedSpriteManager>(Scenes.Obj(name));
+		manager.sheetHeight = 4096;
+		return manager;
+	}
+
+	// An AnimationReference per strip of the sheet under the sprite's name, as the prefab holds them.
+	static void Animations(GameObject go, TextAsset sheet, string sprite)
+	{
+		XmlDocument doc = new XmlDocument();
+		doc.LoadXml(sheet.text);
+		foreach (XmlElement rect in doc.GetElementsByTagName("rect"))
+		{
+			string path = rect.GetAttribute("path");
+			if (!path.StartsWith(sprite + "/")) continue;
+			AnimationReference anim = Scenes.Add<AnimationReference>(go);
+			anim.type = path.Substring(sprite.Length + 1);
+			anim.path = path;
+			anim.rows = 1;
+			anim.cols = anim.frames = int.Parse(rect.GetAttribute("frames"));
+			anim.framerate = float.Parse(rect.GetAttribute("fps"), System.Globalization.CultureInfo.InvariantCulture);
+			anim.looping = rect.GetAttribute("loop") == "true";
+		}
+	}
+
+	static SphereCollider Collider(GameObject go, float radius)
+	{
+		SphereCollider c = Scenes.Add<SphereCollider>(go);
+		c.isTrigger = true;
+		c.radius = radius;
+		return c;
+	}
+
+	static GameObject Entity(TextAsset sheet, string sprite, string tag, int layer, System.Type behavior, float radius)
+	{
+		GameObject go = Scenes.Obj(tag);
+		go.tag = tag;
+		go.layer = layer;
+		Animations(go, sheet, sprite);
+		if (radius > 0) Collider(go, radius);
+		go.AddComponent(behavior);
+		return Scenes.Prefab(go);
+	}
+
+	static readonly Dictionary<string, System.Type> enemyKinds = new Dictionary<string, System.Type> {
+		{ "enemyA", typeof(DartingEnemyBehavior) }, { "enemyB", typeof(SwoopingEnemyBehavior) }, { "enemyC", typeof(BlinkingEnemyBehavior) },
+		{ "enemyD", typeof(StalkerEnemyBehavior) }, { "enemyE", typeof(WanderingEnemyBehavior) } };
+
+	static GameObject EnemyPrefab(TextAsset sheet, string tag)
+	{
+		GameObject go = Entity(sheet, tag, tag, Enemy, enemyKinds[tag], 26);
+		EnemyBehavior enemy = go.GetComponent<EnemyBehavior>();
+		enemy.maxHealth = 3;
+		enemy.pointsWorth = 100;
+		enemy.pickupTag = tag == "enemyB" || tag == "enemyE" ? "health_pickup" : tag == "enemyC" || tag == "enemyD" ? (sheet.name == "TSG_1" ? "weapon_seeker" : "weapon_lightning") : (sheet.name == "TSG_1" ? "weapon_pulse" : "weapon_vortex");
+		enemy.pickupChance = 0.5f;
+		return go;
+	}
+
+	static readonly Dictionary<string, System.Type> bulletKinds = new Dictionary<string, System.Type> {
+		{ "bulletA", typeof(BasicBulletBehavior) }, { "bulletR", typeof(BasicBulletBehavior) }, { "bulletE", typeof(HomingBulletBehavior) },
+		{ "bulletD", typeof(PulseBulletBehavior) }, { "bulletS", typeof(StickyBulletBehavior) }, { "bulletL", typeof(ChainingBulletBehavior) },
+		{ "bulletV", typeof(VortexBehavior) } };
+
+	static GameObject BulletPrefab(TextAsset sheet, string tag)
+	{
+		System.Type kind = bulletKinds[tag];
+		bool parts = kind == typeof(HomingBulletBehavior) || kind == typeof(VortexBehavior);
+		GameObject go = Scenes.Obj(tag);
+		go.tag = tag;
+		go.layer = PlayerBullet;
+		Animations(go, sheet, tag);
+		if (!parts) Collider(go, 8);
+		ProjectileBehavior bullet = (ProjectileBehavior)go.AddComponent(kind);
+		bullet.damage = 1;
+		bullet.speed = kind == typeof(ChainingBulletBehavior) ? 900 : 500;
+		if (kind == typeof(HomingBulletBehavior))
+		{
+			HomingBulletBehavior homing = (HomingBulletBehavior)bullet;
+			GameObject lockOn = Scenes.Obj("Lock", 0, 0, 0, go.transform);
+			homing.lockCollide = Collider(lockOn, 300);
+			homing.lockCollide.enabled = false;
+			GameObject hit = Scenes.Obj("Hit", 0, 0, 0, go.transform);
+			hit.tag = "bulletEColi";
+			homing.childCollide = Collider(hit, 8);
+			Scenes.Add<HomingBulletCollide>(hit);
+		}
+		else if (kind == typeof(VortexBehavior))
+		{
+			bullet.speed = 250;
+			GameObject absorb = Scenes.Obj("Absorb", 0, 0, 0, go.transform);
+			Collider(absorb, 60);
+			Scenes.Add<VortexAbsorb>(absorb);
+			GameObject core = Scenes.Obj("Core", 0, 0, 0, go.transform);
+			Collider(core, 14);
+			Scenes.Add<VortexCollide>(core);
+		}
+		return Scenes.Prefab(go);
+	}
+
+	static GameObject PickupPrefab(TextAsset sheet, string tag)
+	{
+		GameObject go = Entity(sheet, tag, tag, Powerup, tag == "health_pickup" ? typeof(HealthPickupBehavior) : typeof(WeaponPickupBehavior), 20);
+		if (tag != "health_pickup") go.GetComponent<WeaponPickupBehavior>().weaponName = tag.Substring("weapon_".Length);
+		return go;
+	}
+
+	static GameObject Texture(string name, float x, float y, string texture)
+	{
+		GameObject go = Scenes.Obj(name, x, y, 2);
+		go.transform.localScale = new Vector3(0, 0, 1);
+		GUITexture t = Scenes.Add<GUITexture>(go);
+		t.texture = Scenes.Load<Texture>("Gui/" + texture);
+		t.pixelInset = new Rect(-40, -40, 80, 80);
+		return go;
+	}
+
+	static GameObject Button(string name, float x, float y, string texture, GameObject messagee, string message)
+	{
+		GameObject go = Texture(name, x, y, texture);
+		GuiButton button = Scenes.Add<GuiButton>(go);
+		button.messagee = messagee;
+		button.message = message;
+		return go;
+	}
+
+	static void Border(string name, float x, float z, float width, float depth)
+	{
+		GameObject go = Scenes.Obj(name, x, 0, z);
+		BoxCollider box = Scenes.Add<BoxCollider>(go);
+		box.isTrigger = true;
+		box.size = new Vector3(width, 10, depth);
+		Scenes.Add<BulletBorder>(go);
+	}
+}
