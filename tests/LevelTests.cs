@@ -176,18 +176,20 @@ public class LevelTests
 	[Fact]
 	public void LevelCheckerLetsFreeAndOwnedLevelsAndEveryOtherSceneThrough()
 	{
-		LevelChecker.SetFreeLevels(new System.Collections.Generic.List<string> { "TSG_1", "Scene1" });
-		LevelChecker.SetAvailableLevels(new System.Collections.Generic.List<string> { "TSG_2", "Scene2" });
-		LevelChecker.AddAvailableLevel("TSG_3");
-		LevelChecker.SetAvailableLevels(new System.Collections.Generic.List<string> { "TSG_2" });
-
-		Assert.True(LevelChecker.IsLevelFree("TSG_1"));
-		Assert.False(LevelChecker.IsLevelFree("TSG_2"));
-		Assert.False(LevelChecker.IsLevelFree(null));
+		Play.Start();
 		Assert.True(LevelChecker.IsLevelOwned("TSG_1"));
-		Assert.True(LevelChecker.IsLevelOwned("TSG_2"));
+		Assert.True(LevelChecker.IsLevelOwned("Scene1"));
+		Assert.True(LevelChecker.IsLevelFree("TSG_2"));
 		Assert.False(LevelChecker.IsLevelOwned("TSG_3"));
-		Assert.False(LevelChecker.IsLevelOwned("Scene2"));
+		Assert.False(LevelChecker.IsLevelOwned("Scene4"));
+		Assert.False(LevelChecker.IsLevelFree(null));
 		Assert.True(LevelChecker.IsLevelOwned("TSGTitle"));
+		Assert.True(LevelChecker.IsLevelOwned("BlankLoader"));
+
+		LevelChecker.SetFreeLevels(new System.Collections.Generic.List<string> { "TSG_1" });
+		LevelChecker.SetAvailableLevels(new System.Collections.Generic.List<string> { "TSG_1" });
+		LevelChecker.AddAvailableLevel("TSG_3");
+		Assert.False(LevelChecker.IsLevelOwned("TSG_2"));
+		Assert.True(LevelChecker.IsLevelOwned("TSG_3"));
 	}
 }

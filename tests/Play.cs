@@ -14,6 +14,9 @@ public static class Play
 	{
 		Engine.Reset();
 		Engine.echo = false;
+		// The game's own statics start afresh too, as in a new run of the player.
+		foreach (string field in new[] { "availableLevels", "freeLevels" })
+			typeof(LevelChecker).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		string data = Path.Combine(Path.GetTempPath(), "tsg-test-" + Guid.NewGuid().ToString("N"));
 		Program.Start(data);
 		return data;

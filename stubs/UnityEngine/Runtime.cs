@@ -37,7 +37,10 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
 		public static bool isEditor { get { return false; } }
 		public static string dataPath { get { return Path.Combine(Engine.DataFolder, "Data"); } }
-		public static string persistentDataPath { get { return Path.Combine(Engine.DataFolder, "persistent"); } }
+		public static string persistentDataPath
+		{
+			get { return Directory.CreateDirectory(Path.Combine(Engine.DataFolder, "persistent")).FullName; }
+		}
 		public static int loadedLevel { get; internal set; }
 		public static string loadedLevelName { get; internal set; }
 		public static ThreadPriority backgroundLoadingPriority { get; set; }
