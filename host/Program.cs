@@ -79,6 +79,10 @@ public static class Program
 		}
 		foreach (TextMesh mesh in Object.FindObjectsOfType(typeof(TextMesh)).Cast<TextMesh>())
 			lines.Add(Format("text mesh \"{0}\" ({1}) at {2}", mesh.text, mesh.name, mesh.transform.position));
+		bool listening = Object.FindObjectsOfType(typeof(AudioListener)).Cast<AudioListener>().Any(l => l.enabled);
+		foreach (AudioSource source in Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>())
+			if (source.isPlaying && source.clip != null && source.loop)
+				lines.Add(Format("music {0} playing{1}", source.clip.name, source.mute || !listening ? ", muted" : ""));
 		Camera cam = Camera.main;
 		foreach (SpriteManager manager in Object.FindObjectsOfType(typeof(SpriteManager)).Cast<SpriteManager>())
 			foreach (Sprite s in manager.Sprites)

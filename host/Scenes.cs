@@ -8,6 +8,7 @@ public static class Scenes
 	{
 		Engine.RegisterScene("TSGCredits", Credits);
 		Levels.Register();
+		Menus.Register();
 	}
 
 	// Credits: CreditsRolling rolls the lines of the credits XML up the screen, then asks for the title.
@@ -15,7 +16,10 @@ public static class Scenes
 	{
 		MainCamera();
 		GUIText line = Prefab(Text("Credits Line", 0.5f, 0, "")).GetComponent<GUIText>();
-		CreditsRolling rolling = Add<CreditsRolling>(Obj("Credits Roller"));
+		GameObject roller = Obj("Credits Roller");
+		CreditsRolling rolling = Add<CreditsRolling>(roller);
+		// The roller asks its own object to load the title; a button holds that receiver.
+		Add<GuiButton>(roller);
 		rolling.text = line;
 		rolling.parentContainer = Obj("Credits Lines").transform;
 		rolling.creditsXML = Load<TextAsset>("XML/Credits");

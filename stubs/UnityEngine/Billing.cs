@@ -1,18 +1,20 @@
 // Stand-ins for the billing plugins (Android in-app billing and Amazon's), written from their
-// callers. Billing is not to be had here: every request answers unpaid through the events such a
-// plugin raises, at once.
+// callers. The store is reached, but nothing can be bought here: every purchase answers unpaid
+// (failed), at once, through the events such a plugin raises. Nothing here ever answers paid.
 using System;
 
 public static class IABAndroid
 {
 	public static event Action<bool> billingSupportedEvent;
+	public static event Action<string> purchaseSucceededEvent;
 	public static event Action<string> purchaseFailedEvent;
+	public static event Action<string> purchaseCancelledEvent;
 
 	public static void init(string publicKey) { }
 
 	public static void startCheckBillingAvailableRequest()
 	{
-		if (billingSupportedEvent != null) billingSupportedEvent(false);
+		if (billingSupportedEvent != null) billingSupportedEvent(true);
 	}
 
 	public static void purchaseProduct(string productId)
@@ -24,6 +26,7 @@ public static class IABAndroid
 public static class AmazonIAP
 {
 	public static event Action itemDataRequestFailedEvent;
+	public static event Action<string> purchaseSuccessfulEvent;
 
 	public static void initiateItemDataRequest(string[] items)
 	{
