@@ -25,19 +25,51 @@ public static class Levels
 			Physics.IgnoreLayerCollision(touching[i, 0], touching[i, 1], false);
 	}
 
+	/// <summary>What one level holds: its enemies, shots, pickups, the ship's weapons and single-use items.</summary>
+	class Spec
+	{
+		public string[] enemies, bullets, pickups, weapons;
+		public System.Type[] weaponKinds, items;
+	}
+
+	static readonly Dictionary<string, Spec> specs = new Dictionary<string, Spec> {
+		{ "TSG_1", new Spec { enemies = new[] { "enemyA", "enemyB", "enemyC" }, bullets = new[] { "bulletA", "bulletE", "bulletD", "bulletS" },
+			pickups = new[] { "health_pickup", "weapon_seeker", "weapon_pulse" }, weapons = new[] { "gatling", "seeker", "pulse" },
+			weaponKinds = new[] { typeof(GatlingBehavior), typeof(SeekerBehavior), typeof(PulseGunBehavior) }, items = new System.Type[0] } },
+		{ "TSG_2", new Spec { enemies = new[] { "enemyD", "enemyE", "enemyA" }, bullets = new[] { "bulletR", "bulletL", "bulletV", "bulletA", "bulletS" },
+			pickups = new[] { "health_pickup", "weapon_lightning", "weapon_vortex" }, weapons = new[] { "raven", "lightning", "vortex" },
+			weaponKinds = new[] { typeof(RavenGunBehavior), typeof(LightningGunBehavior), typeof(VortexGunBehavior) }, items = new System.Type[0] } },
+		{ "TSG_3", new Spec { enemies = new[] { "enemyA", "enemyB" }, bullets = new[] { "bulletA", "bulletR" },
+			pickups = new[] { "single_heatLamp", "single_pumpkin", "health_pickup" }, weapons = new[] { "gatling", "raven" },
+			weaponKinds = new[] { typeof(GatlingBehavior), typeof(RavenGunBehavior) }, items = new[] { typeof(HeatLampBehavior), typeof(PumpkinCatapultBehavior) } } },
+		{ "TSG_4", new Spec { enemies = new[] { "enemyD", "enemyE" }, bullets = new[] { "bulletA", "bulletSnow", "bulletE" },
+			pickups = new[] { "health_pickup", "weapon_seeker" }, weapons = new[] { "snowball", "seeker" },
+			weaponKinds = new[] { typeof(SnowballLauncherBehavior), typeof(SeekerBehavior) }, items = new System.Type[0] } },
+	};
+
 	public static void Register()
 	{
 		LayerSettings();
-		Engine.RegisterScene("TSG_1", () => Level("TSG_1", new[] { "enemyA", "enemyB", "enemyC" },
-			new[] { "bulletA", "bulletE", "bulletD", "bulletS" }, new[] { "health_pickup", "weapon_seeker", "weapon_pulse" }, typeof(GatlingBehavior), "gatling",
-			new[] { typeof(SeekerBehavior), typeof(PulseGunBehavior) }, new[] { "seeker", "pulse" }));
-		Engine.RegisterScene("TSG_2", () => Level("TSG_2", new[] { "enemyD", "enemyE", "enemyA" },
-			new[] { "bulletR", "bulletL", "bulletV", "bulletA", "bulletS" }, new[] { "health_pickup", "weapon_lightning", "weapon_vortex" }, typeof(RavenGunBehavior), "raven",
-			new[] { typeof(LightningGunBehavior), typeof(VortexGunBehavior) }, new[] { "lightning", "vortex" }));
+		Engine.RegisterScene("TSG_1", () => Level("TSG_1"));
+		Engine.RegisterScene("TSG_2", () => Level("TSG_2"));
+		// The paid levels exist only in their scene packages: loadable once downloaded.
+		Engine.RegisterBundleScene("TSG_3", () => Level("TSG_3"));
+		Engine.RegisterBundleScene("TSG_4", () => Level("TSG_4"));
 	}
 
-	static void Level(string level, string[] enemies, string[] bullets, string[] pickups, System.Type firstWeapon, string firstWeaponName, System.Type[] otherWeapons, string[] otherWeaponNames)
+	// A free level's text is in Resources; a paid one's in its downloaded scene package.
+	static TextAsset LevelText(string level, string folder, string kind)
 	{
+		TextAsset text = Scenes.Load<TextAsset>(folder + "/" + level);
+		if (text != null || DlcManager.instance == null || DlcManager.instance.chosenLevel_SceneBundle == null) return text;
+		foreach (Object asset in DlcManager.instance.chosenLevel_SceneBundle.LoadAll())
+			if (asset.name == level + kind) return (TextAsset)asset;
+		return null;
+	}
+
+	static void Level(string level)
+	{
+		Spec spec = specs[level];
 		GameObject cam = Scenes.MainCamera();
 		cam.transform.position = new Vector3(384, 500, 512);
 		cam.camera.orthographicSize = 512;
@@ -46,21 +78,22 @@ public static class Levels
 		guiCam.transform.rotation = Quaternion.Euler(90, 0, 0);
 		Scenes.Add<Camera>(guiCam).orthographicSize = 512;
 
-		TextAsset sheet = Scenes.Load<TextAsset>("Sprites/" + level);
+		TextAsset sheet = LevelText(level, "Sprites", "Sheet");
 		TextAsset guiSheet = Scenes.Load<TextAsset>("Sprites/GUI");
 		SpriteManager sprites = SheetManager("Sprites");
 		SpriteManager guiSprites = SheetManager("GUI Sprites");
 
 		GameObject systemObject = Scenes.Obj("TSGSystem");
 		TSGSystem system = Scenes.Add<TSGSystem>(systemObject);
-		system.songXML = Scenes.Load<TextAsset>("Songs/" + level);
+		system.songXML = LevelText(level, "Songs", "Song");
 		system.spriteManagers = new[] { sprites, guiSprites };
 		system.spriteSheets = new[] { sheet, guiSheet };
 
 		List<GameObject> prefabs = new List<GameObject>();
-		foreach (string enemy in enemies) prefabs.Add(EnemyPrefab(sheet, enemy));
-		foreach (string bullet in bullets) prefabs.Add(BulletPrefab(sheet, bullet));
-		foreach (string pickup in pickups) prefabs.Add(PickupPrefab(sheet, pickup));
+		for (int i = 0; i < spec.enemies.Length; i++) prefabs.Add(EnemyPrefab(sheet, spec.enemies[i], spec.pickups[i % spec.pickups.Length]));
+		foreach (string bullet in spec.bullets) prefabs.Add(BulletPrefab(sheet, bullet));
+		foreach (string pickup in spec.pickups) prefabs.Add(PickupPrefab(sheet, pickup));
+		if (spec.items.Length > 0) prefabs.AddRange(ItemPrefabs(sheet));
 		prefabs.Add(Entity(sheet, "explosion", "explosion", Dead, typeof(ExplosionBehavior), 0));
 		foreach (string obstacle in new[] { "obstacleSmall", "obstacleMed", "obstacleLg" })
 		{
@@ -78,11 +111,11 @@ public static class Levels
 		Collider(ship, 18);
 		PlayerBehavior player = Scenes.Add<PlayerBehavior>(ship);
 		player.maxHealth = 30;
-		WeaponBehavior weapon = (WeaponBehavior)ship.AddComponent(firstWeapon);
-		weapon.ChangeBehavior(firstWeaponName);
-		player.curWeapon = weapon;
-		for (int i = 0; i < otherWeapons.Length; i++)
-			((WeaponBehavior)ship.AddComponent(otherWeapons[i])).ChangeBehavior(otherWeaponNames[i]);
+		for (int i = 0; i < spec.weapons.Length; i++)
+			((WeaponBehavior)ship.AddComponent(spec.weaponKinds[i])).ChangeBehavior(spec.weapons[i]);
+		player.curWeapon = (WeaponBehavior)ship.GetComponent(spec.weaponKinds[0]);
+		foreach (System.Type item in spec.items)
+			((SingleUseBehavior)ship.AddComponent(item)).behaviorName = item.Name.Replace("Behavior", "");
 		system.playerBehavior = player;
 
 		// The inputs: the mouse-dragged joystick (which also reads the axes), the touch screen and the tilt.
@@ -93,6 +126,7 @@ public static class Levels
 		stickSprite.pathReference = new[] { "joystick/idle" };
 		player.joystick = Scenes.Add<GUIJoystick>(stick);
 		player.gyroscope = Scenes.Add<GyroscopeInput>(Scenes.Obj("Tilt Input"));
+		player.gyroscope.transform.localPosition = new Vector3(0, 0, -1);
 
 		// The GUI: score, kills, health, pause and resume, the weapon swap, the sticks.
 		player.scoreText = Scenes.Text("Score", 0.03f, 0.98f, "").GetComponent<GUIText>();
@@ -104,6 +138,24 @@ public static class Levels
 		Scenes.Text("Paused", 0.42f, 0.6f, "PAUSED", pause.transform);
 		Button("Resume Button", 0.5f, 0.5f, "resume", systemObject, "Resume").transform.parent = pause.transform;
 		system.pauseScreen = pause;
+		// The options on the pause screen: mute, and the tilt with its accelerometer prompt.
+		MuteButton mute = Scenes.Add<MuteButton>(Texture("Mute Button", 0.35f, 0.35f, "notMuted"));
+		mute.mutedTexture = Scenes.Load<Texture>("Gui/muted");
+		mute.notMutedTexture = Scenes.Load<Texture>("Gui/notMuted");
+		mute.currentSceneAudios = new AudioSource[0];
+		mute.transform.parent = pause.transform;
+		GyroscopeButton tilt = Scenes.Add<GyroscopeButton>(Texture("Tilt Button", 0.65f, 0.35f, "tiltOff"));
+		tilt.gyroscopeOnTex = Scenes.Load<Texture>("Gui/tiltOn");
+		tilt.gyroscopeOffTex = Scenes.Load<Texture>("Gui/tiltOff");
+		tilt.transform.parent = pause.transform;
+		GameObject prompt = Scenes.Obj("Accelerometer Prompt", 0, 0, 10);
+		Scenes.Text("Prompt Text", 0.2f, 0.75f, "Hold the device the way you play,\nthen press OK to set the tilt.", prompt.transform);
+		GameObject tiltInput = player.gyroscope.gameObject;
+		Button("Prompt OK", 0.35f, 0.65f, "ok", tiltInput, "ConfirmAccelerometerPrompt").transform.parent = prompt.transform;
+		Button("Prompt Cancel", 0.65f, 0.65f, "cancel", tiltInput, "ConfirmAccelerometerPrompt").transform.parent = prompt.transform;
+		GameObject.Find("Prompt OK").GetComponent<GuiButton>().intVariable = 1;
+		system.accelerometerGUI = prompt;
+		prompt.SetActiveRecursively(false);
 		GameObject results = Scenes.Obj("Results Screen");
 		Scenes.Text("Song Over", 0.35f, 0.55f, "SONG OVER", results.transform);
 		system.resultsScreen = results;
@@ -182,13 +234,13 @@ public static class Levels
 		{ "enemyA", typeof(DartingEnemyBehavior) }, { "enemyB", typeof(SwoopingEnemyBehavior) }, { "enemyC", typeof(BlinkingEnemyBehavior) },
 		{ "enemyD", typeof(StalkerEnemyBehavior) }, { "enemyE", typeof(WanderingEnemyBehavior) } };
 
-	static GameObject EnemyPrefab(TextAsset sheet, string tag)
+	static GameObject EnemyPrefab(TextAsset sheet, string tag, string pickup)
 	{
 		GameObject go = Entity(sheet, tag, tag, Enemy, enemyKinds[tag], 26);
 		EnemyBehavior enemy = go.GetComponent<EnemyBehavior>();
 		enemy.maxHealth = 3;
 		enemy.pointsWorth = 100;
-		enemy.pickupTag = tag == "enemyB" || tag == "enemyE" ? "health_pickup" : tag == "enemyC" || tag == "enemyD" ? (sheet.name == "TSG_1" ? "weapon_seeker" : "weapon_lightning") : (sheet.name == "TSG_1" ? "weapon_pulse" : "weapon_vortex");
+		enemy.pickupTag = pickup;
 		enemy.pickupChance = 0.5f;
 		return go;
 	}
@@ -196,7 +248,7 @@ public static class Levels
 	static readonly Dictionary<string, System.Type> bulletKinds = new Dictionary<string, System.Type> {
 		{ "bulletA", typeof(BasicBulletBehavior) }, { "bulletR", typeof(BasicBulletBehavior) }, { "bulletE", typeof(HomingBulletBehavior) },
 		{ "bulletD", typeof(PulseBulletBehavior) }, { "bulletS", typeof(StickyBulletBehavior) }, { "bulletL", typeof(ChainingBulletBehavior) },
-		{ "bulletV", typeof(VortexBehavior) } };
+		{ "bulletV", typeof(VortexBehavior) }, { "bulletSnow", typeof(SnowballBehavior) } };
 
 	static GameObject BulletPrefab(TextAsset sheet, string tag)
 	{
@@ -236,9 +288,43 @@ public static class Levels
 
 	static GameObject PickupPrefab(TextAsset sheet, string tag)
 	{
-		GameObject go = Entity(sheet, tag, tag, Powerup, tag == "health_pickup" ? typeof(HealthPickupBehavior) : typeof(WeaponPickupBehavior), 20);
-		if (tag != "health_pickup") go.GetComponent<WeaponPickupBehavior>().weaponName = tag.Substring("weapon_".Length);
+		System.Type kind = tag == "health_pickup" ? typeof(HealthPickupBehavior) : tag.StartsWith("weapon_") ? typeof(WeaponPickupBehavior) : typeof(SingleUsePickupBehavior);
+		GameObject go = Entity(sheet, tag, tag, Powerup, kind, 20);
+		if (kind == typeof(WeaponPickupBehavior)) go.GetComponent<WeaponPickupBehavior>().weaponName = tag.Substring("weapon_".Length);
+		if (kind == typeof(SingleUsePickupBehavior)) go.GetComponent<SingleUsePickupBehavior>().itemName = tag == "single_heatLamp" ? "HeatLamp" : "PumpkinCatapult";
 		return go;
+	}
+
+	// The single-use items' parts: the heat lamp's shield, the catapult's countdown and pumpkin.
+	static GameObject[] ItemPrefabs(TextAsset sheet)
+	{
+		GameObject shield = Scenes.Obj("heatLampShield");
+		shield.tag = "heatLampShield";
+		shield.layer = Player;
+		Scenes.Add<Renderer>(shield);
+		ShieldBehavior behavior = Scenes.Add<ShieldBehavior>(shield);
+		System.Reflection.BindingFlags field = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+		typeof(ShieldBehavior).GetField("damageReductionPercent", field).SetValue(behavior, 0.5f);
+		typeof(ShieldBehavior).GetField("durationTimer", field).SetValue(behavior, 10f);
+		typeof(ShieldBehavior).GetField("projectilesToShield", field).SetValue(behavior, new[] { "ALL" });
+
+		GameObject countdown = Scenes.Obj("countdownBubble");
+		countdown.tag = "countdownBubble";
+		countdown.layer = Player;
+		Animations(countdown, sheet, "countdownBubble");
+		CountdownBehavior bubble = Scenes.Add<CountdownBehavior>(countdown);
+		CountdownBehavior[] counters = new CountdownBehavior[5];
+		for (int i = 0; i < 5; i++)
+		{
+			GameObject counter = Scenes.Obj("Counter " + (i + 1), -20 + i * 10, 1, 0, countdown.transform);
+			counter.tag = "countdownCounter";
+			Animations(counter, sheet, "countdownCounter");
+			counters[i] = Scenes.Add<CountdownBehavior>(counter);
+		}
+		typeof(CountdownBehavior).GetField("counterObjects", field).SetValue(bubble, counters);
+
+		GameObject pumpkin = Entity(sheet, "pumpkinProjectile", "pumpkinProjectile", PlayerBullet, typeof(PumpkinProjectile), 16);
+		return new[] { Scenes.Prefab(shield), Scenes.Prefab(countdown), pumpkin };
 	}
 
 	static GameObject Texture(string name, float x, float y, string texture)

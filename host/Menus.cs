@@ -91,23 +91,25 @@ public static class Menus
 		unlock.levelSelectXML = Scenes.Load<TextAsset>("XML/" + LevelChecker.LEVEL_SELECT_XML);
 		unlock.selectionHolder = Scenes.Obj("Selection Holder");
 		LevelSelectionHolder holder = Scenes.Add<LevelSelectionHolder>(unlock.selectionHolder);
-		unlock.loadingImage = Texture("Loading", 0.5f, 0.5f, 200, "loading", 200, 80);
-		unlock.loadingGlow = Texture("Loading Glow", 0.5f, 0.5f, 199, "glow", 240, 120);
+		unlock.loadingImage = Texture("Loading", 0.5f, 0.5f, 400, "loading", 200, 80);
+		unlock.loadingGlow = Texture("Loading Glow", 0.5f, 0.5f, 399, "glow", 240, 120);
 		unlock.loadingImage.guiTexture.enabled = false;
 		unlock.loadingGlow.guiTexture.enabled = false;
 		unlock.levelSelectPrefab = Card();
 		Scenes.Add<DlcManager>(Scenes.Obj("DlcManager"));
 		unlock.fader = Fader(unlock).gameObject;
-		Button("Back Button", 0.15f, 0.93f, "button", null, "LoadLevelWithSplash", "TSGTitle");
+		// The bar of buttons stays in front of the scrolling cards.
+		Transform bar = Scenes.Obj("Menu Bar", 0, 0, 250).transform;
+		Button("Back Button", 0.15f, 0.93f, "button", null, "LoadLevelWithSplash", "TSGTitle", bar);
 
 		// Pages of levels: the arrows and a selector per page.
 		DLCArrows arrows = Scenes.Add<DLCArrows>(Scenes.Obj("DLC Arrows"));
 		arrows.holder = holder;
-		Button("Previous Page", 0.1f, 0.06f, "arrowLeft", arrows.gameObject, "PrevPage", "");
-		Button("Next Page", 0.9f, 0.06f, "arrowRight", arrows.gameObject, "NextPage", "");
+		Button("Previous Page", 0.1f, 0.06f, "arrowLeft", arrows.gameObject, "PrevPage", "", bar);
+		Button("Next Page", 0.9f, 0.06f, "arrowRight", arrows.gameObject, "NextPage", "", bar);
 		for (int page = 0; page < 2; page++)
 		{
-			GuiButton selecter = Button("DLC Page " + (page + 1), 0.45f + page * 0.1f, 0.06f, "dlcOff", null, "GoToDLC", "");
+			GuiButton selecter = Button("DLC Page " + (page + 1), 0.45f + page * 0.1f, 0.06f, "dlcOff", null, "GoToDLC", "", bar);
 			selecter.intVariable = page;
 			DLCSelecter dlc = Scenes.Add<DLCSelecter>(selecter.gameObject);
 			selecter.messagee = selecter.gameObject;
@@ -117,8 +119,8 @@ public static class Menus
 			dlc.holder = holder;
 		}
 
-		GameObject instructions = Instructions();
-		GameObject scrollerObject = Texture("Scroller", 0.95f, 0.8f, 20, "nub", 30, 60);
+		GameObject instructions = Instructions(bar);
+		GameObject scrollerObject = Texture("Scroller", 0.95f, 0.8f, 0, "nub", 30, 60, bar);
 		scrollerObject.transform.localScale = new Vector3(0, 0.06f, 1);
 		scrollerObject.guiTexture.pixelInset = new Rect(-15, -30, 30, 0);
 		LevelSelectionScroller scroller = Scenes.Add<LevelSelectionScroller>(scrollerObject);
@@ -128,7 +130,7 @@ public static class Menus
 		InfoBox(scroller, unlock.selectionHolder, instructions.transform.Find("Panel").gameObject);
 
 		// The purchase prompt, the alert and the billing plugins' listener.
-		GameObject purchase = Scenes.Obj("Purchase Menu", 0, 0, 160);
+		GameObject purchase = Scenes.Obj("Purchase Menu", 0, 0, 310);
 		PurchaseMenu menu = Scenes.Add<PurchaseMenu>(purchase);
 		menu.popUp = Texture("Purchase Pop-up", 0.5f, 0.5f, 0, "panel", 500, 400, purchase.transform);
 		// The prompt's parts sit relative to its centre.
@@ -141,7 +143,7 @@ public static class Menus
 		unlock.purchasePopUp = purchase;
 		Scenes.Add<BillingListener>(Scenes.Obj("Billing Listener")).purchaseMenu = menu;
 
-		GameObject alert = Scenes.Obj("Alert Pop-up", 0, 0, 170);
+		GameObject alert = Scenes.Obj("Alert Pop-up", 0, 0, 320);
 		AlertPopUp alertPopUp = Scenes.Add<AlertPopUp>(alert);
 		Texture("Alert Panel", 0.5f, 0.5f, 0, "panel", 500, 300, alert.transform);
 		alertPopUp.messageText = Scenes.Text("Alert Text", 0.25f, 0.58f, "", alert.transform).GetComponent<GUIText>();
@@ -185,15 +187,15 @@ public static class Menus
 		return Scenes.Prefab(card);
 	}
 
-	static GameObject Instructions()
+	static GameObject Instructions(Transform bar)
 	{
-		GameObject instructions = Scenes.Obj("Instructions", 0, 0, 150);
+		GameObject instructions = Scenes.Obj("Instructions", 0, 0, 300);
 		InstructionsPanel panel = Scenes.Add<InstructionsPanel>(instructions);
 		panel.mainPanel = Texture("Panel", 0.5f, 0.5f, 0, "panel", 700, 900, instructions.transform);
 		panel.webInstructions = (Texture2D)Art("instructions");
 		GameObject text = Scenes.Text("Instructions Text", 0.2f, 0.8f, "Steer with the stick or the arrow keys.\nYour guns fire on the beat.\nClick to close.", instructions.transform);
 		text.transform.localPosition = new Vector3(0.2f, 0.8f, 1);
-		panel.instructionGuiButton = Button("Help Button", 0.9f, 0.93f, "help", instructions, "ShowInstructionPanel", "");
+		panel.instructionGuiButton = Button("Help Button", 0.9f, 0.93f, "help", instructions, "ShowInstructionPanel", "", bar);
 		panel.mainPanel.SetActiveRecursively(false);
 		text.active = false;
 		return instructions;
@@ -207,7 +209,7 @@ public static class Menus
 	// dots, the difficulty slider, and the back and play buttons. It waits off screen.
 	static void InfoBox(LevelSelectionScroller scroller, GameObject trackSelection, GameObject instructionPanel)
 	{
-		GameObject box = Scenes.Obj("InfoBox", 1.5f, 0, 110);
+		GameObject box = Scenes.Obj("InfoBox", 1.5f, 0, 260);
 		InfoSetup info = Scenes.Add<InfoSetup>(box);
 		info.levelInfoXML = Scenes.Load<TextAsset>("XML/LevelInfo");
 		info.scroller = scroller;

@@ -9,6 +9,11 @@ public static class Scenes
 		Engine.RegisterScene("TSGCredits", Credits);
 		Levels.Register();
 		Menus.Register();
+		Engine.Build(() =>
+		{
+			PopUp("OpenFeintRetrieving", "Getting the scores...");
+			PopUp("OpenFeintError", "The scores could not be had.\nPlease try again later.");
+		});
 	}
 
 	// Credits: CreditsRolling rolls the lines of the credits XML up the screen, then asks for the title.
@@ -26,6 +31,17 @@ public static class Scenes
 		rolling.fontBig = Font("Font Big");
 		rolling.fontMed = Font("Font Medium");
 		rolling.fontSmall = Font("Font Small");
+	}
+
+	// A pop-up PopUpManager shows by name: a panel, its message and the button that closes it.
+	static void PopUp(string name, string message)
+	{
+		GameObject popUp = Obj(name, 0, 0, 500);
+		Menus.Texture("Panel", 0.5f, 0.5f, 0, "panel", 500, 300, popUp.transform);
+		Text("Message", 0.3f, 0.56f, message, popUp.transform).transform.localPosition = new Vector3(0.3f, 0.56f, 1);
+		GameObject close = Menus.Texture("Close", 0.5f, 0.42f, 2, "ok", 160, 60, popUp.transform);
+		Add<PopUpGuiButton>(close);
+		Engine.RegisterPrefab("Prefabs/Gui/PopUps/" + name, popUp);
 	}
 
 	// Building blocks.

@@ -9,15 +9,15 @@ using Xunit;
 
 public static class Play
 {
-	/// <summary>Starts the player afresh, as the host does, with empty data.</summary>
-	public static string Start()
+	/// <summary>Starts the player afresh, as the host does, with empty data or the data of an earlier run.</summary>
+	public static string Start(string data = null)
 	{
 		Engine.Reset();
 		Engine.echo = false;
 		// The game's own statics start afresh too, as in a new run of the player.
 		foreach (string field in new[] { "availableLevels", "freeLevels" })
 			typeof(LevelChecker).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-		string data = Path.Combine(Path.GetTempPath(), "tsg-test-" + Guid.NewGuid().ToString("N"));
+		data = data ?? Path.Combine(Path.GetTempPath(), "tsg-test-" + Guid.NewGuid().ToString("N"));
 		Program.Start(data);
 		return data;
 	}
@@ -25,5 +25,15 @@ public static class Play
 	public static void Frames(int count)
 	{
 		for (int i = 0; i < count; i++) Engine.RunFor(0.001f);
+	}
+
+	/// <summary>A mouse click at the pixel, as a player makes it.</summary>
+	public static void Click(float x, float y)
+	{
+		Input.MoveMouse(x, y);
+		Input.PressMouse();
+		Frames(2);
+		Input.ReleaseMouse();
+		Frames(2);
 	}
 }

@@ -2,7 +2,8 @@
 // prefabs the host registers), asset bundles, WWW and the download cache. The DLC server is a
 // folder: DLC_ROOT (the host defaults it to stubs/DLC) stands where the DLC host's URLs point, and
 // nothing goes on the network. A bundle file is a zip archive: a ".unity" entry makes a scene
-// the host holds for that bundle loadable, and its clips are had with LoadAll.
+// the host holds for that bundle loadable, and its clips (.wav) and texts (.xml) are had with
+// LoadAll.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -140,8 +141,9 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A bundle file is a zip archive of its assets: .wav entries are audio clips, and a
-	/// ".unity" entry names a scene the host holds for the bundle, loadable while it is loaded.</summary>
+	/// <summary>A bundle file is a zip archive of its assets: .wav entries are audio clips, .xml
+	/// entries text assets, and a ".unity" entry names a scene the host holds for the bundle,
+	/// loadable while it is loaded.</summary>
 	public class AssetBundle : Object
 	{
 		internal List<Object> assets = new List<Object>();
@@ -159,6 +161,9 @@ namespace UnityEngine
 						bundle.scenes.Add(name);
 						Engine.OpenBundleScene(name, true);
 					}
+					else if (entry.Name.EndsWith(".xml"))
+						using (StreamReader reader = new StreamReader(entry.Open()))
+							bundle.assets.Add(new TextAsset { name = name, text = reader.ReadToEnd() });
 					else if (entry.Name.EndsWith(".wav"))
 						using (MemoryStream data = new MemoryStream())
 						{
