@@ -59,7 +59,7 @@ public static class Menus
 	}
 
 	// The loader keeps across scenes and takes each level through the blank loader.
-	static void Loader()
+	public static void Loader()
 	{
 		GameObject loader = Texture("Loader", 0.5f, 0.5f, 50, "loading", 200, 80);
 		loader.guiTexture.enabled = false;

@@ -7,6 +7,10 @@ public static class Scenes
 	public static void Register()
 	{
 		Engine.RegisterScene("TSGCredits", Credits);
+		Engine.RegisterScene("Scene1", () => Cutscene("Scene1", "TSG_1"));
+		Engine.RegisterScene("Scene2", () => Cutscene("Scene2", "TSG_2"));
+		Engine.RegisterBundleScene("Scene3", () => Cutscene("Scene3", "TSG_3"));
+		Engine.RegisterBundleScene("Scene4", () => Cutscene("Scene4", "TSG_4"));
 		Levels.Register();
 		Menus.Register();
 		Engine.Build(() =>
@@ -31,6 +35,37 @@ public static class Scenes
 		rolling.fontBig = Font("Font Big");
 		rolling.fontMed = Font("Font Medium");
 		rolling.fontSmall = Font("Font Small");
+	}
+
+	// A cutscene: ScriptSystem types out its script panel by panel, then the level loads. A paid
+	// level's script comes in its downloaded cutscene package.
+	static void Cutscene(string scene, string level)
+	{
+		MainCamera();
+		Menus.Loader();
+		GameObject system = Obj("Script System");
+		ScriptSystem script = Add<ScriptSystem>(system);
+		script.sceneXML = Load<TextAsset>("XML/" + scene);
+		if (script.sceneXML == null)
+			foreach (Object asset in DlcManager.instance.chosenLevel_CutsceneBundle.LoadAll())
+				if (asset.name == scene) script.sceneXML = (TextAsset)asset;
+		script.loadWhat = level;
+		script.topText = Text("Top Text", 0.08f, 0.3f, "").GetComponent<GUIText>();
+		script.botText = Text("Bottom Text", 0.08f, 0.18f, "").GetComponent<GUIText>();
+		script.tap = Text("Tap", 0.7f, 0.06f, "Click to go on");
+		script.tap.active = false;
+		script.animationScene = Menus.Texture("Panel Art", 0.5f, 0.65f, 2, "empty", 640, 480);
+		Add<Animation>(script.animationScene);
+		script.textures = new Texture[3];
+		for (int i = 0; i < 3; i++) script.textures[i] = new Texture2D { name = scene + " panel " + (i + 1) };
+		script.empty = Load<Texture>("Gui/empty");
+		script.border = Load<Texture>("Gui/window");
+		script.borderGUI = Menus.Texture("Border", 0.5f, 0.65f, 3, "empty", 660, 500).guiTexture;
+		script.whiteBox = Menus.Texture("White Box", 0.5f, 0.5f, 10, "fader", 768, 1024).guiTexture;
+		script.skipText = Text("Skip", 0.9f, 0.98f, "Skip").GetComponent<GUIText>();
+		GuiButton skip = Add<GuiButton>(script.skipText.gameObject);
+		skip.messagee = system;
+		skip.message = "LoadGameLevel";
 	}
 
 	// A pop-up PopUpManager shows by name: a panel, its message and the button that closes it.
