@@ -32,6 +32,10 @@ public static class Levels
 		public System.Type[] weaponKinds, items;
 	}
 
+	/// <summary>The leaderboard of each level, as the scoreboard knows them.</summary>
+	static readonly Dictionary<string, string> leaderboards = new Dictionary<string, string> {
+		{ "TSG_1", "973586" }, { "TSG_2", "973866" }, { "TSG_3", "1033027" }, { "TSG_4", "1043437" } };
+
 	static readonly Dictionary<string, Spec> specs = new Dictionary<string, Spec> {
 		{ "TSG_1", new Spec { enemies = new[] { "enemyA", "enemyB", "enemyC" }, bullets = new[] { "bulletA", "bulletE", "bulletD", "bulletS" },
 			pickups = new[] { "health_pickup", "weapon_seeker", "weapon_pulse" }, weapons = new[] { "gatling", "seeker", "pulse" },
@@ -156,9 +160,7 @@ public static class Levels
 		GameObject.Find("Prompt OK").GetComponent<GuiButton>().intVariable = 1;
 		system.accelerometerGUI = prompt;
 		prompt.SetActiveRecursively(false);
-		GameObject results = Scenes.Obj("Results Screen");
-		Scenes.Text("Song Over", 0.35f, 0.55f, "SONG OVER", results.transform);
-		system.resultsScreen = results;
+		system.resultsScreen = Results(system, level);
 		GameGUIController sticks = Scenes.Add<GameGUIController>(Scenes.Obj("GUI Controller"));
 		sticks.moveStick = Texture("Move Stick", 2, 2, "stick").transform;
 		sticks.aimStick = Texture("Aim Stick", 2, 2, "stick").transform;
@@ -169,7 +171,7 @@ public static class Levels
 		touch.resumeButton = GameObject.Find("Resume Button").guiTexture;
 		player.touchScreen = touch;
 		pause.SetActiveRecursively(false);
-		results.SetActiveRecursively(false);
+		system.resultsScreen.SetActiveRecursively(false);
 
 		// The scrolling backdrop, the obstacles and the borders that take shots leaving the field.
 		DuoTextureMover backdrop = Scenes.Add<DuoTextureMover>(Scenes.Obj("Backdrop"));
@@ -183,6 +185,48 @@ public static class Levels
 		Border("Bottom Border", 384, -120, 1200, 60);
 		Border("Left Border", -120, 512, 60, 1400);
 		Border("Right Border", 768 + 120, 512, 60, 1400);
+	}
+
+	// The results: the player's score and kills, the rank, the top three, the arrow to the name,
+	// the way back to the level select; the unlock strip, the score keepers and the leaderboard.
+	static GameObject Results(TSGSystem system, string level)
+	{
+		GameObject results = Scenes.Obj("Results Screen", 0, 0, 20);
+		Transform t = results.transform;
+		Scenes.Text("Song Over", 0.35f, 0.8f, "SONG OVER", t);
+		HighScore high = Scenes.Add<HighScore>(results);
+		Scenes.Text("Your Kills Label", 0.15f, 0.7f, "Kills", t);
+		high.result_kills = Scenes.Text("Your Kills", 0.4f, 0.7f, "", t).guiText;
+		Scenes.Text("Your Score Label", 0.15f, 0.65f, "Score", t);
+		high.result_score = Scenes.Text("Your Score", 0.4f, 0.65f, "", t).guiText;
+		high.result_rank = Scenes.Text("Your Rank", 0.65f, 0.675f, "", t).guiText;
+		high.rankingSubHeader = Scenes.Text("Top Three", 0.15f, 0.55f, "Top three", t).guiText;
+		high.rank_names = Scenes.Text("Top Names", 0.15f, 0.5f, "", t).guiText;
+		high.rank_kills = Scenes.Text("Top Kills", 0.45f, 0.5f, "", t).guiText;
+		high.rank_scores = Scenes.Text("Top Scores", 0.65f, 0.5f, "", t).guiText;
+		system.highScore = high;
+		system.enterNameAlert = Scenes.Add<EnterNameAlert>(Scenes.Text("Enter Name", 0.83f, 0.288f, "<- your name", t));
+		Button("Continue Button", 0.5f, 0.15f, "ok", null, "LoadLevelWithSplash").transform.parent = t;
+		GameObject.Find("Continue Button").GetComponent<GuiButton>().stringVariable = "TSGLevels";
+		GameObject.Find("Continue Button").GetComponent<GuiButton>().messagee = GameObject.Find("Continue Button");
+		Menus.Fader(null);
+
+		GameObject strip = Scenes.Obj("Achievement Strip", 0, 0, 30);
+		GameObject stripBack = Menus.Texture("Strip Background", 0.5f, 0.9f, 0, "panel", 768, 60, strip.transform);
+		GameObject stripText = Scenes.Text("Strip Text", 0.1f, 0.92f, "", strip.transform);
+		AchievementStrip achievement = Scenes.Add<AchievementStrip>(strip);
+		System.Reflection.BindingFlags field = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+		typeof(AchievementStrip).GetField("background", field).SetValue(achievement, stripBack.guiTexture);
+		typeof(AchievementStrip).GetField("text", field).SetValue(achievement, stripText.guiText);
+		system.achievementGUI = strip;
+		strip.SetActiveRecursively(false);
+
+		Scenes.Add<SocialSharingManager>(Scenes.Obj("Social Sharing"));
+		Scenes.Add<AchievementManager>(Scenes.Obj("Achievements"));
+		system.localScores = Scenes.Add<LocalScoresManager>(Scenes.Obj("Local Scores"));
+		Scenes.Add<OpenFeintController>(Scenes.Obj("OpenFeintController"));
+		system.leaderboardId = leaderboards[level];
+		return results;
 	}
 
 	static SpriteManager SheetManager(string name)

@@ -10,6 +10,7 @@ public static class Menus
 		Engine.RegisterScene("TSGTitle", Title);
 		Engine.RegisterScene("TSGLevels", LevelSelect);
 		Engine.RegisterScene("BlankLoader", BlankLoader);
+		Engine.RegisterScene("TSGScoreboard", Scoreboard);
 	}
 
 	static Texture Art(string name) { return Scenes.Load<Texture>("Gui/" + name); }
@@ -47,6 +48,7 @@ public static class Menus
 		Scenes.Add<TitleAudioSingleton>(music);
 		Loader();
 		Scenes.Add<InputOptionManager>(Scenes.Obj("Input Options"));
+		Scenes.Add<OpenFeintController>(Scenes.Obj("OpenFeintController"));
 		Fader(null);
 		Texture("Title", 0.5f, 0.75f, 1, "title", 600, 200);
 		Button("Play Button", 0.5f, 0.45f, "play", null, "LoadLevelWithSplash", "TSGLevels");
@@ -66,13 +68,80 @@ public static class Menus
 		Scenes.Add<ToLevelLoader>(loader);
 	}
 
-	static LevelSelectFadeIn Fader(UnlockManager unlockManager)
+	public static LevelSelectFadeIn Fader(UnlockManager unlockManager)
 	{
 		GameObject fader = Texture("Fader", 0.5f, 0.5f, 0.5f, "fader", 768, 1024);
 		fader.guiTexture.color = new Color(0, 0, 0, 0);
 		LevelSelectFadeIn fade = Scenes.Add<LevelSelectFadeIn>(fader);
 		fade.unlockManager = unlockManager;
 		return fade;
+	}
+
+	// The scoreboard: the leaderboard's and the local table of a level, their columns, the
+	// difficulty stars, the level arrows, the switch between the two and the scroller.
+	static void Scoreboard()
+	{
+		Scenes.MainCamera();
+		Loader();
+		Scenes.Add<OpenFeintController>(Scenes.Obj("OpenFeintController"));
+		Fader(null);
+		GameObject managerObject = Scenes.Obj("ScoreboardManager");
+		ScoreboardManager manager = Scenes.Add<ScoreboardManager>(managerObject);
+		ScoreboardAlter[] alternaters = new ScoreboardAlter[2];
+		GUIText[][] columns = new GUIText[2][];
+		GameObject[] containers = new GameObject[2];
+		string[] names = { "SCORES_GLOBAL", "SCORES_LOCAL" };
+		string[] headings = { "Rank", "Name", "Level", "Kills", "Score" };
+		float[] xs = { 0.05f, 0.15f, 0.5f, 0.6f, 0.75f };
+		for (int list = 0; list < 2; list++)
+		{
+			containers[list] = Scenes.Obj(names[list], 0, 0, 10);
+			Transform t = containers[list].transform;
+			Scenes.Obj("Difficulties", 0, 0, 0, t);
+			columns[list] = new GUIText[5];
+			GUIText[] alternate = new GUIText[5];
+			for (int c = 0; c < 5; c++)
+			{
+				columns[list][c] = Scenes.Text(headings[c] + " Column", xs[c], 0.8f, "", t).guiText;
+				Scenes.Add<ResizeWebText>(columns[list][c].gameObject);
+				alternate[c] = Scenes.Text(headings[c] + " Alternate", xs[c], 0.8f, "", t).guiText;
+				alternate[c].pixelOffset = new Vector2(0, -20);
+			}
+			alternaters[list] = Scenes.Add<ScoreboardAlter>(Scenes.Obj("Alternate Rows", 0, 0, 0, t));
+			alternaters[list].ranks = alternate[0];
+			alternaters[list].names = alternate[1];
+			alternaters[list].levels = alternate[2];
+			alternaters[list].kills = alternate[3];
+			alternaters[list].scores = alternate[4];
+		}
+		manager.globalContainer = containers[0];
+		manager.localContainer = containers[1];
+		manager.globalAlternater = alternaters[0];
+		manager.localAlternater = alternaters[1];
+		manager.global_ranksData = columns[0][0]; manager.global_namesData = columns[0][1]; manager.global_levelData = columns[0][2];
+		manager.global_killsData = columns[0][3]; manager.global_scoreData = columns[0][4];
+		manager.local_ranksData = columns[1][0]; manager.local_namesData = columns[1][1]; manager.local_levelData = columns[1][2];
+		manager.local_killsData = columns[1][3]; manager.local_scoreData = columns[1][4];
+		for (int c = 0; c < 5; c++) Scenes.Text(headings[c] + " Heading", xs[c], 0.85f, headings[c]);
+		manager.easyDifficulty = new Texture2D { name = "easy star" };
+		manager.mediumDifficulty = new Texture2D { name = "medium star" };
+		manager.hardDifficulty = new Texture2D { name = "hard star" };
+		manager.crazyDifficulty = new Texture2D { name = "crazy star" };
+		manager.difficultyStarPrefab = Scenes.Prefab(Texture("Difficulty Star", 0.92f, 0.79f, 12, "star", 16, 16));
+		manager.typeText = Scenes.Text("List Type", 0.45f, 0.95f, "").guiText;
+
+		LevelNumber level = Scenes.Add<LevelNumber>(Scenes.Text("Level Number", 0.42f, 0.1f, "Level 1"));
+		level.maxLevel = 4;
+		level.scoreManager = manager;
+		Transform bar = Scenes.Obj("Menu Bar", 0, 0, 250).transform;
+		Button("Previous Level", 0.2f, 0.08f, "arrowLeft", level.gameObject, "AddInt", "", bar).intVariable = -1;
+		Button("Next Level", 0.8f, 0.08f, "arrowRight", level.gameObject, "AddInt", "", bar).intVariable = 1;
+		Button("Global Button", 0.3f, 0.93f, "button", managerObject, "ShowGlobalScores", "", bar);
+		Button("Local Button", 0.7f, 0.93f, "button", managerObject, "ShowLocalScores", "", bar);
+		Button("Back Button", 0.5f, 0.93f, "button", null, "LoadLevelWithSplash", "TSGTitle", bar);
+		ScoreboardScroller scroller = Scenes.Add<ScoreboardScroller>(Scenes.Obj("Scroller"));
+		scroller.scoreboardManager = manager;
+		manager.scoreboardScroller = scroller;
 	}
 
 	static void BlankLoader()

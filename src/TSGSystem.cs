@@ -49,6 +49,13 @@ public class TSGSystem : MonoBehaviour
 	public GameObject accelerometerGUI;
 	public GameObject achievementGUI;
 	public GameObject resultsScreen;
+	public HighScore highScore;
+	public EnterNameAlert enterNameAlert;
+	public LocalScoresManager localScores;
+	/// <summary>
+	/// The leaderboard of this level, the one the scoreboard reads for it.
+	/// </summary>
+	public string leaderboardId;
 	/// <summary>
 	/// Seconds for the backdrop to scroll one tile.
 	/// </summary>
@@ -57,6 +64,11 @@ public class TSGSystem : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+		// The results are kept under the level's name, so a level started on its own names itself.
+		if (ToLevelLoader.levelToLoad == null)
+		{
+			ToLevelLoader.levelToLoad = Application.loadedLevelName;
+		}
 		difficulty = PlayerPrefs.GetInt("Difficulty", 0);
 		player = playerBehavior;
 		isPaused = false;
@@ -314,15 +326,35 @@ public class TSGSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The song is over: the player stops firing and the results come up.
+	/// The song is over: the player stops firing and the results come up: the level's top three,
+	/// its local table and the leaderboard, whose score field ends in the level's and the
+	/// difficulty's digits. Finishing alive unlocks the next level.
 	/// </summary>
 	public void EndSong()
 	{
 		Debug.Log("The song is over: score " + player.score + ", kills " + player.kills);
 		player.DisableFiring();
-		if (resultsScreen != null)
+		string level = ToLevelLoader.levelToLoad;
+		int levelNumber = System.Convert.ToInt32(level.Split('_')[1]);
+		string playerName = PlayerPrefs.GetString("currentName");
+
+		resultsScreen.SetActiveRecursively(true);
+		highScore.SetScores(player.score, player.kills);
+		if (playerName == string.Empty)
 		{
-			resultsScreen.SetActiveRecursively(true);
+			enterNameAlert.InitializeEnterNameAlert();
+		}
+		else
+		{
+			enterNameAlert.HideEnterNameAlert();
+		}
+		localScores.ProcessNewScore(playerName, level, player.score, player.kills, difficulty);
+		AchievementManager.instance.RecordDifficultyCompletion();
+		AchievementManager.instance.CheckAllDifficultyAchievement();
+		OpenFeintController.ReportScore(player.score * 100 + levelNumber * 10 + difficulty, leaderboardId);
+		if (!player.IsDying())
+		{
+			PlayerPrefs.SetInt("TSG_" + (levelNumber + 1) + "Unlock", 1);
 		}
 	}
 }

@@ -482,6 +482,7 @@ namespace UnityEngine
 			LoadLevel(name);
 			if (pendingLevel != null) DoLoad(pendingLevel, false);
 			pendingLevel = null;
+			DestroyDue();
 		}
 
 		static void DoLoad(string name, bool additive)
@@ -552,8 +553,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in Running()) if (mb.started) Call(mb, "LateUpdate", null, false);
 			RunCoroutines(typeof(WaitForEndOfFrame));
 
-			foreach (KeyValuePair<Object, float> d in destroyQueue.ToArray())
-				if (d.Value <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.Key); }
+			DestroyDue();
 
 			foreach (KeyValuePair<string, AsyncOperation> additive in pendingAdditive.ToArray())
 			{
@@ -567,6 +567,8 @@ namespace UnityEngine
 				pendingLevel = null;
 				DoLoad(level, false);
 			}
+			// What the new scene's Awakes destroyed goes before the next frame.
+			DestroyDue();
 		}
 
 		// Start comes before a behaviour's first FixedUpdate or Update.
@@ -579,6 +581,12 @@ namespace UnityEngine
 					mb.started = true;
 					Call(mb, "Start", null, false);
 				}
+		}
+
+		static void DestroyDue()
+		{
+			foreach (KeyValuePair<Object, float> d in destroyQueue.ToArray())
+				if (d.Value <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.Key); }
 		}
 
 		static MonoBehaviour[] Running()

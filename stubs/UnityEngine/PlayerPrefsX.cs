@@ -12,7 +12,7 @@ public static class PlayerPrefsX
 
 	public static int[] GetIntArray(string key)
 	{
-		return System.Array.ConvertAll(GetStringArray(key, '|'), int.Parse);
+		return System.Array.ConvertAll(System.Array.FindAll(GetStringArray(key, '|'), s => s != ""), int.Parse);
 	}
 
 	public static void SetStringArray(string key, char separator, string[] values)
@@ -22,7 +22,6 @@ public static class PlayerPrefsX
 
 	public static string[] GetStringArray(string key, char separator)
 	{
-		string text = PlayerPrefs.GetString(key, "");
-		return text == "" ? new string[0] : text.Split(separator);
+		return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetString(key).Split(separator) : new string[0];
 	}
 }
