@@ -63,6 +63,7 @@ public static class Scenes
 		script.borderGUI = Menus.Texture("Border", 0.5f, 0.65f, 3, "empty", 660, 500).guiTexture;
 		script.whiteBox = Menus.Texture("White Box", 0.5f, 0.5f, 10, "fader", 768, 1024).guiTexture;
 		script.skipText = Text("Skip", 0.9f, 0.98f, "Skip").GetComponent<GUIText>();
+		script.skipText.transform.position = new Vector3(0.9f, 0.98f, 20);
 		GuiButton skip = Add<GuiButton>(script.skipText.gameObject);
 		skip.messagee = system;
 		skip.message = "LoadGameLevel";
