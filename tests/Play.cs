@@ -14,9 +14,10 @@ public static class Play
 	{
 		Engine.Reset();
 		Engine.echo = false;
-		// The game's own statics start afresh too, as in a new run of the player.
+		// What the game keeps in statics across scenes starts afresh too, as in a new run.
 		foreach (string field in new[] { "availableLevels", "freeLevels" })
 			typeof(LevelChecker).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		ToLevelLoader.levelToLoad = null;
 		data = data ?? Path.Combine(Path.GetTempPath(), "tsg-test-" + Guid.NewGuid().ToString("N"));
 		Program.Start(data);
 		return data;
