@@ -37,13 +37,7 @@ public class MenuTests
 		Assert.True(Shows("text \"Bass Attack\""));
 
 		float before = Card("TSG_1").transform.position.y;
-		Input.MoveMouse(730, 790);
-		Input.PressMouse();
-		Play.Frames(2);
-		Input.MoveMouse(730, 500);
-		Play.Frames(5);
-		Input.ReleaseMouse();
-		Play.Frames(2);
+		Play.Drag(730, 790, 730, 500, 5);
 		Assert.True(Card("TSG_1").transform.position.y > before);
 
 		Play.Click(691, 61);
@@ -69,12 +63,7 @@ public class MenuTests
 		Assert.Equal("Scene1", GameObject.Find("Info Play").GetComponent<GuiButton>().stringVariable);
 		Assert.Equal(1, PlayerPrefs.GetInt("Difficulty"));
 
-		Input.MoveMouse(400, 174);
-		Input.PressMouse();
-		Play.Frames(3);
-		Input.MoveMouse(650, 174);
-		Play.Frames(20);
-		Input.ReleaseMouse();
+		Play.Drag(400, 174, 650, 174, 20);
 		Engine.RunFor(0.5f);
 		Assert.Equal(2, PlayerPrefs.GetInt("Difficulty"));
 
@@ -122,13 +111,7 @@ public class MenuTests
 		Play.Click(154, 51);
 		Engine.RunFor(1);
 		Play.Click(384, 430);
-		Input.MoveMouse(730, 790);
-		Input.PressMouse();
-		Play.Frames(2);
-		Input.MoveMouse(730, 500);
-		Play.Frames(5);
-		Input.ReleaseMouse();
-		Play.Frames(2);
+		Play.Drag(730, 790, 730, 500, 5);
 		Play.Click(560, Card("TSG_4").button.transform.position.y * Screen.height);
 		Engine.RunFor(0.5f);
 		Assert.True(DlcManager.instance.GetDownloadInProgress());

@@ -28,6 +28,18 @@ public static class Play
 		for (int i = 0; i < count; i++) Engine.RunFor(0.001f);
 	}
 
+	/// <summary>A press at one pixel, the mouse held down to another for some frames, and the release.</summary>
+	public static void Drag(float x, float y, float toX, float toY, int frames)
+	{
+		Input.MoveMouse(x, y);
+		Input.PressMouse();
+		Frames(2);
+		Input.MoveMouse(toX, toY);
+		Frames(frames);
+		Input.ReleaseMouse();
+		Frames(2);
+	}
+
 	/// <summary>A mouse click at the pixel, as a player makes it.</summary>
 	public static void Click(float x, float y)
 	{
