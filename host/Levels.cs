@@ -212,7 +212,10 @@ public static class Levels
 		Menus.Fader(null);
 
 		GameObject strip = Scenes.Obj("Achievement Strip", 0, 0, 30);
-		GameObject stripBack = Menus.Texture("Strip Background", 0.5f, 0.9f, 0, "panel", 768, 60, strip.transform);
+		// A strip across the screen whose height the script draws out to 30 pixels.
+		GameObject stripBack = Menus.Texture("Strip Background", 0.5f, 0.92f, 0, "panel", 768, 60, strip.transform);
+		stripBack.transform.localScale = new Vector3(1, 0, 1);
+		stripBack.guiTexture.pixelInset = new Rect(0, 0, 0, 0);
 		GameObject stripText = Scenes.Text("Strip Text", 0.1f, 0.92f, "", strip.transform);
 		AchievementStrip achievement = Scenes.Add<AchievementStrip>(strip);
 		System.Reflection.BindingFlags field = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
