@@ -30,7 +30,20 @@ public static class Levels
 	{
 		public string[] enemies, bullets, pickups, weapons;
 		public System.Type[] weaponKinds, items;
+		public BossSpec[] bosses = new BossSpec[0];
 	}
+
+	/// <summary>A boss: its tag, its script, the limbs its script looks for, whether a wind-down follows its death.</summary>
+	class BossSpec
+	{
+		public string tag;
+		public System.Type kind;
+		public string[] limbs = new string[0];
+		public bool windDown;
+		public float health = 60;
+	}
+
+	static readonly string[] devilLimbs = { "Head", "Left Wing", "Right Wing", "Left Motor", "Right Motor" };
 
 	/// <summary>The leaderboard of each level, as the scoreboard knows them.</summary>
 	static readonly Dictionary<string, string> leaderboards = new Dictionary<string, string> {
@@ -39,10 +52,14 @@ public static class Levels
 	static readonly Dictionary<string, Spec> specs = new Dictionary<string, Spec> {
 		{ "TSG_1", new Spec { enemies = new[] { "enemyA", "enemyB", "enemyC" }, bullets = new[] { "bulletA", "bulletE", "bulletD", "bulletS" },
 			pickups = new[] { "health_pickup", "weapon_seeker", "weapon_pulse" }, weapons = new[] { "gatling", "seeker", "pulse" },
-			weaponKinds = new[] { typeof(GatlingBehavior), typeof(SeekerBehavior), typeof(PulseGunBehavior) }, items = new System.Type[0] } },
-		{ "TSG_2", new Spec { enemies = new[] { "enemyD", "enemyE", "enemyA" }, bullets = new[] { "bulletR", "bulletL", "bulletV", "bulletA", "bulletS" },
+			weaponKinds = new[] { typeof(GatlingBehavior), typeof(SeekerBehavior), typeof(PulseGunBehavior) }, items = new System.Type[0],
+			bosses = new[] { new BossSpec { tag = "bossPiano", kind = typeof(PianoMidBossBehavior), windDown = true },
+				new BossSpec { tag = "bossGuitarDevil", kind = typeof(GuitarDevilBossBehavior), limbs = devilLimbs } } } },
+		{ "TSG_2", new Spec { enemies = new[] { "enemyD", "enemyE", "enemyA", "enemyC" }, bullets = new[] { "bulletR", "bulletL", "bulletV", "bulletA", "bulletS", "bulletD" },
 			pickups = new[] { "health_pickup", "weapon_lightning", "weapon_vortex" }, weapons = new[] { "raven", "lightning", "vortex" },
-			weaponKinds = new[] { typeof(RavenGunBehavior), typeof(LightningGunBehavior), typeof(VortexGunBehavior) }, items = new System.Type[0] } },
+			weaponKinds = new[] { typeof(RavenGunBehavior), typeof(LightningGunBehavior), typeof(VortexGunBehavior) }, items = new System.Type[0],
+			bosses = new[] { new BossSpec { tag = "bossGhost", kind = typeof(GhostMidBossBehavior), windDown = true },
+				new BossSpec { tag = "bossAlienChoir", kind = typeof(AlienChoirBossBehavior), limbs = new[] { "Head", "Cannon", "Left Wing", "Right Wing", "Left Motor", "Right Motor" } } } } },
 		{ "TSG_3", new Spec { enemies = new[] { "enemyA", "enemyB" }, bullets = new[] { "bulletA", "bulletR" },
 			pickups = new[] { "single_heatLamp", "single_pumpkin", "health_pickup" }, weapons = new[] { "gatling", "raven" },
 			weaponKinds = new[] { typeof(GatlingBehavior), typeof(RavenGunBehavior) }, items = new[] { typeof(HeatLampBehavior), typeof(PumpkinCatapultBehavior) } } },
@@ -98,6 +115,8 @@ public static class Levels
 		foreach (string bullet in spec.bullets) prefabs.Add(BulletPrefab(sheet, bullet));
 		foreach (string pickup in spec.pickups) prefabs.Add(PickupPrefab(sheet, pickup));
 		if (spec.items.Length > 0) prefabs.AddRange(ItemPrefabs(sheet));
+		if (spec.bosses.Length > 0) prefabs.Add(Entity(sheet, "bossExplosion", "bossExplosion", Dead, typeof(ExplosionBehavior), 0));
+		foreach (BossSpec boss in spec.bosses) prefabs.Add(BossPrefab(sheet, boss));
 		prefabs.Add(Entity(sheet, "explosion", "explosion", Dead, typeof(ExplosionBehavior), 0));
 		foreach (string obstacle in new[] { "obstacleSmall", "obstacleMed", "obstacleLg" })
 		{
@@ -232,10 +251,59 @@ public static class Levels
 		return results;
 	}
 
+	// A boss as its script looks it up: the body (a sprite and a collider unless it has limbs), the
+	// HP bar with its bar, box and name, the push trigger, and the limbs by name, each with its
+	// sprite, its collider pointing back at it, and two firing points.
+	static GameObject BossPrefab(TextAsset sheet, BossSpec spec)
+	{
+		GameObject root = Scenes.Obj(spec.tag);
+		root.tag = spec.tag;
+		root.layer = Enemy;
+		if (spec.limbs.Length == 0)
+		{
+			Animations(root, sheet, spec.tag);
+			Collider(root, 60);
+		}
+		BossBehavior boss = (BossBehavior)root.AddComponent(spec.kind);
+		boss.maxHealth = spec.health;
+		boss.pointsWorth = 1000;
+		boss.windDownPhaseFollows = spec.windDown;
+
+		GameObject hp = Scenes.Obj("HP Bar", 0, 5, 130, root.transform);
+		BossHP bar = Scenes.Add<BossHP>(hp);
+		bar.bar = Scenes.Obj("Bar", 0, 15, 6, hp.transform);
+		bar.bar.transform.localScale = new Vector3(326, 0, 2.5f);
+		Scenes.Add<Renderer>(bar.bar);
+		bar.box = Scenes.Obj("Box", 0, 14, 6, hp.transform);
+		bar.text = Scenes.Add<TextMesh>(Scenes.Obj("Name", -150, 16, 20, hp.transform));
+		boss.bossHPGUI = bar;
+
+		GameObject push = Scenes.Obj("Push", 0, 0, 0, root.transform);
+		push.layer = Enemy;
+		Collider(push, 90);
+		boss.bossPush = Scenes.Add<BossPush>(push);
+
+		for (int i = 0; i < spec.limbs.Length; i++)
+		{
+			float side = spec.limbs[i].StartsWith("Left") ? -1 : spec.limbs[i].StartsWith("Right") ? 1 : 0;
+			float depth = spec.limbs[i].EndsWith("Motor") || spec.limbs[i].EndsWith("Leg") ? -60 : spec.limbs[i] == "Cannon" ? -40 : 0;
+			GameObject limb = Scenes.Obj(spec.limbs[i], side * (spec.limbs[i].EndsWith("Wing") ? 120 : 70), 1, depth, root.transform);
+			limb.layer = Enemy;
+			Animations(limb, sheet, spec.tag + "_" + spec.limbs[i].Replace(" ", ""));
+			BossLimbBehavior behavior = Scenes.Add<BossLimbBehavior>(limb);
+			behavior.alive = true;
+			behavior.firingPoints = new[] { Scenes.Obj("Fire Left", -16, 0, -30, limb.transform), Scenes.Obj("Fire Right", 16, 0, -30, limb.transform) };
+			Collider(limb, 40);
+			Scenes.Add<Rigidbody>(limb);
+			Scenes.Add<BossBodyReference>(limb).limb = behavior;
+		}
+		return Scenes.Prefab(root);
+	}
+
 	static SpriteManager SheetManager(string name)
 	{
 		LinkedSpriteManager manager = Scenes.Add<LinkedSpriteManager>(Scenes.Obj(name));
-		manager.sheetHeight = 4096;
+		manager.sheetHeight = 8192;
 		return manager;
 	}
 

@@ -79,6 +79,9 @@ public static class Program
 		}
 		foreach (TextMesh mesh in Object.FindObjectsOfType(typeof(TextMesh)).Cast<TextMesh>())
 			lines.Add(Format("text mesh \"{0}\" ({1}) at {2}", mesh.text, mesh.name, mesh.transform.position));
+		// A boss's HP bar shrinks from the right as its SyncBar moves it: -163 at none left.
+		foreach (BossHP hp in Object.FindObjectsOfType(typeof(BossHP)).Cast<BossHP>())
+			lines.Add(Format("hp bar of \"{0}\" at {1:F0}%", hp.text.text, 100 + hp.bar.transform.localPosition.x / 163 * 100));
 		bool listening = Object.FindObjectsOfType(typeof(AudioListener)).Cast<AudioListener>().Any(l => l.enabled);
 		foreach (AudioSource source in Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>())
 			if (source.isPlaying && source.clip != null && source.loop)

@@ -34,6 +34,11 @@ public abstract class EnemyBehavior : EntityBehavior
 	{
 		base.Awake();
 		musicBehavior = GetComponent<MusicBehavior>();
+		// The enemy's rhythm is the song's behavior of its tag.
+		if (SongManager.GetCurrentSong().enemyBehaviorMap.ContainsKey(tag))
+		{
+			musicBehavior.ChangeBlueprint(SongManager.GetCurrentSong().enemyBehaviorMap[tag]);
+		}
 	}
 
 	public override void OnRevived()

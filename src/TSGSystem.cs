@@ -223,11 +223,11 @@ public class TSGSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The sprite manager whose sheet holds the entity's first animation.
+	/// The sprite manager whose sheet holds the entity's first animation, or its first limb's.
 	/// </summary>
 	public static SpriteManager GetSpriteManager(EntityBehavior entity)
 	{
-		AnimationReference[] anims = entity.GetComponents<AnimationReference>();
+		AnimationReference[] anims = entity.GetComponentsInChildren<AnimationReference>(true);
 		foreach (KeyValuePair<SpriteManager, Dictionary<string, Rect>> sheet in mgrToDimensionsDict)
 		{
 			if (anims.Length > 0 && sheet.Value.ContainsKey(anims[0].path))

@@ -1,0 +1,104 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BossTests
+{
+	// TSG_1's bosses with a song that starts on the boss's verse.
+	static string Song(string boss, int measures) { return @"<song tempo=""240"">
+		<weapon name=""gatling""><tier track=""lead"" measures=""1"" beats=""0""><action time=""1:1"" type=""shoot"" projectile=""bulletA""/></tier></weapon>
+		<weapon name=""seeker""><tier track=""lead"" measures=""1"" beats=""0""><action time=""1:1"" type=""shoot"" projectile=""bulletE""/></tier></weapon>
+		<weapon name=""pulse""><tier track=""lead"" measures=""1"" beats=""0""><action time=""1:1"" type=""shoot"" projectile=""bulletD""/></tier></weapon>
+		<enemy name=""enemyA"" track=""bass"" measures=""1"" beats=""0""><action time=""1:1"" type=""move"" duration=""1""/></enemy>
+		<enemy name=""enemyB"" track=""bass"" measures=""1"" beats=""0""><action time=""1:1"" type=""move""/></enemy>
+		<enemy name=""" + boss + @""" track=""drums"" measures=""2"" beats=""0""><action time=""1:1"" type=""move""/><action time=""1:3"" type=""spawn""/><action time=""2:1"" type=""shoot"" bulletCount=""3"" spreadAngle=""60"" fireDelayPerBeat=""0""/></enemy>
+		<verse track=""verse1"" measures=""" + measures + @""" beats=""0""><action time=""1:1"" type=""spawn"" enemy=""" + boss + @""" amount=""1"" moveType=""individual"" shape=""point"" spawnPoint=""0.5,0.8""/></verse>
+		<verse track=""verse2"" measures=""40"" beats=""0""/>
+		<verse track=""verse1"" measures=""1"" beats=""0""/>
+	</song>"; }
+
+	static BossBehavior StartOnBoss(string boss, int measures = 40)
+	{
+		Play.Start();
+		Engine.LoadFirstScene("TSG_1");
+		TSGSystem.GetInstance().songXML = new TextAsset { name = "TSG_1", text = Song(boss, measures) };
+		Engine.RunFor(1);
+		return (BossBehavior)Object.FindObjectsOfType(typeof(BossBehavior)).First(b => ((BossBehavior)b).IsAlive());
+	}
+
+	static EnemyBehavior[] Minions()
+	{
+		return Object.FindObjectsOfType(typeof(EnemyBehavior)).Cast<EnemyBehavior>().Where(e => e.tag == "enemyB").ToArray();
+	}
+
+	static string Bar()
+	{
+		return Program.DescribeScreen().FirstOrDefault(line => line.StartsWith("hp bar"));
+	}
+
+	[Fact]
+	public void AMidBossEntersSpawnsTakesHitsWindsDownDiesGivesItsBonusAndTheSongGoesOn()
+	{
+		BossBehavior piano = StartOnBoss("bossPiano");
+		Assert.Equal("hp bar of \"Jiang Shikovsky\" at 100%", Bar());
+		Engine.RunFor(1);
+		Assert.Contains(Minions(), e => e.IsAlive());
+		Assert.Equal(1, SongManager.GetCurVerse());
+
+		piano.ReduceHealth(piano.maxHealth / 4);
+		Assert.Equal("hp bar of \"Jiang Shikovsky\" at 75%", Bar());
+		int score = TSGSystem.player.score;
+		piano.ReduceHealth(piano.maxHealth);
+		Assert.Null(Bar());
+		Assert.False(TSGSystem.player.canFire);
+		Assert.True(SongManager.IsInWindDownPhase());
+		Assert.True(piano.IsAlive() && !piano.IsDying());
+		Engine.RunFor(1.9f);
+		Assert.False(piano.IsDying());
+		Engine.RunFor(0.3f);
+		Assert.True(piano.IsDying());
+		Engine.RunFor(1.5f);
+		Assert.False(piano.IsAlive());
+		Assert.Equal(score + 2000, TSGSystem.player.score);
+		Engine.RunFor(1.5f);
+		Assert.Equal(2, SongManager.GetCurVerse());
+		Assert.Equal("verse2", SongManager.GetBaselineSoundChannel().clip.name);
+		Assert.DoesNotContain(Minions(), e => e.IsAlive() && !e.IsLeaving());
+	}
+
+	[Fact]
+	public void ABossLosesItsLimbsOneByOneAndItsHeadEndsTheFight()
+	{
+		BossBehavior devil = StartOnBoss("bossGuitarDevil");
+		BossLimbBehavior[] limbs = devil.GetComponentsInChildren<BossLimbBehavior>();
+		BossLimbBehavior head = limbs.First(l => l.name == "Head");
+		BossLimbBehavior wing = limbs.First(l => l.name == "Left Wing");
+
+		wing.ReduceHealth(wing.maxHealth);
+		Assert.False(wing.alive);
+		Assert.True(devil.IsAlive() && !devil.IsDying());
+		Assert.Equal("hp bar of \"Lord of Ash\" at 100%", Bar());
+		head.ReduceHealth(head.maxHealth / 2);
+		Assert.Equal("hp bar of \"Lord of Ash\" at 50%", Bar());
+		head.ReduceHealth(head.maxHealth);
+		Assert.True(devil.IsDying());
+		Assert.All(limbs, l => Assert.False(l.alive));
+		Engine.RunFor(4.5f);
+		Assert.True(devil.IsAlive());
+		Engine.RunFor(1);
+		Assert.False(devil.IsAlive());
+	}
+
+	[Fact]
+	public void TheTimeBonusRunsFromBestToWorst()
+	{
+		Play.Start();
+		Engine.LoadFirstScene("TSG_1");
+		Play.Frames(2);
+		Assert.Equal(2000, BonusScoreManager.ApplyTimeBonusPoints(10, 16, 32, 2000, 100));
+		Assert.Equal(2000, BonusScoreManager.ApplyTimeBonusPoints(16, 16, 32, 2000, 100));
+		Assert.Equal(1050, BonusScoreManager.ApplyTimeBonusPoints(24, 16, 32, 2000, 100));
+		Assert.Equal(100, BonusScoreManager.ApplyTimeBonusPoints(40, 16, 32, 2000, 100));
+		Assert.Equal(5150, TSGSystem.player.score);
+	}
+}
