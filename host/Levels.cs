@@ -60,12 +60,16 @@ public static class Levels
 			weaponKinds = new[] { typeof(RavenGunBehavior), typeof(LightningGunBehavior), typeof(VortexGunBehavior) }, items = new System.Type[0],
 			bosses = new[] { new BossSpec { tag = "bossGhost", kind = typeof(GhostMidBossBehavior), windDown = true },
 				new BossSpec { tag = "bossAlienChoir", kind = typeof(AlienChoirBossBehavior), limbs = new[] { "Head", "Cannon", "Left Wing", "Right Wing", "Left Motor", "Right Motor" } } } } },
-		{ "TSG_3", new Spec { enemies = new[] { "enemyA", "enemyB" }, bullets = new[] { "bulletA", "bulletR" },
+		{ "TSG_3", new Spec { enemies = new[] { "enemyA", "enemyB", "enemyC_2", "enemyE_2" }, bullets = new[] { "bulletA", "bulletR" },
 			pickups = new[] { "single_heatLamp", "single_pumpkin", "health_pickup" }, weapons = new[] { "gatling", "raven" },
-			weaponKinds = new[] { typeof(GatlingBehavior), typeof(RavenGunBehavior) }, items = new[] { typeof(HeatLampBehavior), typeof(PumpkinCatapultBehavior) } } },
-		{ "TSG_4", new Spec { enemies = new[] { "enemyD", "enemyE" }, bullets = new[] { "bulletA", "bulletSnow", "bulletE" },
+			weaponKinds = new[] { typeof(GatlingBehavior), typeof(RavenGunBehavior) }, items = new[] { typeof(HeatLampBehavior), typeof(PumpkinCatapultBehavior) },
+			bosses = new[] { new BossSpec { tag = "bossSuccubus", kind = typeof(SuccubusMidBossBehavior), windDown = true },
+				new BossSpec { tag = "bossVampOrgan", kind = typeof(VampOrganBossBehavior), limbs = new[] { "Head", "Left Hand", "Right Hand", "Left Pipe", "Right Pipe" } } } } },
+		{ "TSG_4", new Spec { enemies = new[] { "enemyD", "enemyE", "enemyB_3", "enemyC_2", "enemyE_2" }, bullets = new[] { "bulletA", "bulletSnow", "bulletE", "bulletO" },
 			pickups = new[] { "health_pickup", "weapon_seeker" }, weapons = new[] { "snowball", "seeker" },
-			weaponKinds = new[] { typeof(SnowballLauncherBehavior), typeof(SeekerBehavior) }, items = new System.Type[0] } },
+			weaponKinds = new[] { typeof(SnowballLauncherBehavior), typeof(SeekerBehavior) }, items = new System.Type[0],
+			bosses = new[] { new BossSpec { tag = "bossFrost", kind = typeof(FrostMidBossBehavior), windDown = true },
+				new BossSpec { tag = "bossJackFrost", kind = typeof(JackFrostBossBehavior), limbs = new[] { "Head", "Left Hand", "Right Hand", "Left Leg", "Right Leg" } } } } },
 	};
 
 	public static void Register()
@@ -116,6 +120,9 @@ public static class Levels
 		foreach (string pickup in spec.pickups) prefabs.Add(PickupPrefab(sheet, pickup));
 		if (spec.items.Length > 0) prefabs.AddRange(ItemPrefabs(sheet));
 		if (spec.bosses.Length > 0) prefabs.Add(Entity(sheet, "bossExplosion", "bossExplosion", Dead, typeof(ExplosionBehavior), 0));
+		if (level == "TSG_3")
+			foreach (string teleport in new[] { "teleport", "teleportBack" }) prefabs.Add(Entity(sheet, teleport, teleport, Dead, typeof(ExplosionBehavior), 0));
+		if (level == "TSG_4") prefabs.Add(SpriteText(LevelText(level, "Fonts", "Font")));
 		foreach (BossSpec boss in spec.bosses) prefabs.Add(BossPrefab(sheet, boss));
 		prefabs.Add(Entity(sheet, "explosion", "explosion", Dead, typeof(ExplosionBehavior), 0));
 		foreach (string obstacle in new[] { "obstacleSmall", "obstacleMed", "obstacleLg" })
@@ -297,7 +304,43 @@ public static class Levels
 			Scenes.Add<Rigidbody>(limb);
 			Scenes.Add<BossBodyReference>(limb).limb = behavior;
 		}
+		if (spec.kind == typeof(JackFrostBossBehavior)) JackFrostParts((JackFrostBossBehavior)boss);
 		return Scenes.Prefab(root);
+	}
+
+	// Jack Frost's limbs fly at the player on their own, and a sparkle swaps the player's weapons.
+	static void JackFrostParts(JackFrostBossBehavior boss)
+	{
+		Transform head = boss.transform.Find("Head");
+		foreach (Transform limb in boss.transform)
+		{
+			if (limb.GetComponent<BossLimbBehavior>() == null) continue;
+			JackFrostBossBodyCollideBehavior body = Scenes.Add<JackFrostBossBodyCollideBehavior>(limb.gameObject);
+			body.thisLimb = limb;
+			body.head = head;
+			body.isLeft = limb.name.StartsWith("Left");
+			if (limb.name == "Head") boss.chead = body;
+			else if (limb.name == "Left Leg") boss.cleftLeg = body;
+			else if (limb.name == "Left Hand") boss.cleftHand = body;
+			else if (limb.name == "Right Leg") boss.crightLeg = body;
+			else boss.crightHand = body;
+		}
+		GameObject switcher = Scenes.Obj("Weapon Switcher", 0, 2, 0, boss.transform);
+		Scenes.Add<ParticleEmitter>(switcher);
+		boss.weaponSwitcher = switcher.transform;
+	}
+
+	// Sprite text: the font manager with its own sheet and the glyph each letter is recycled from.
+	static GameObject SpriteText(TextAsset font)
+	{
+		BitmapFontManager fonts = Scenes.Add<BitmapFontManager>(Scenes.Obj("Bitmap Fonts"));
+		fonts.fontSpriteManager = SheetManager("Font Sprites");
+		fonts.defaultFontData = font;
+		GameObject glyph = Scenes.Obj("glyph");
+		glyph.tag = "glyph";
+		glyph.layer = Gui;
+		Scenes.Add<BitmapGlyph>(glyph);
+		return Scenes.Prefab(glyph);
 	}
 
 	static SpriteManager SheetManager(string name)
@@ -349,9 +392,12 @@ public static class Levels
 		{ "enemyA", typeof(DartingEnemyBehavior) }, { "enemyB", typeof(SwoopingEnemyBehavior) }, { "enemyC", typeof(BlinkingEnemyBehavior) },
 		{ "enemyD", typeof(StalkerEnemyBehavior) }, { "enemyE", typeof(WanderingEnemyBehavior) } };
 
+	// The paid levels' minions are kinds of the first five under tags of their own.
+	static System.Type EnemyKind(string tag) { return enemyKinds[tag.Split('_')[0]]; }
+
 	static GameObject EnemyPrefab(TextAsset sheet, string tag, string pickup)
 	{
-		GameObject go = Entity(sheet, tag, tag, Enemy, enemyKinds[tag], 26);
+		GameObject go = Entity(sheet, tag, tag, Enemy, EnemyKind(tag), 26);
 		EnemyBehavior enemy = go.GetComponent<EnemyBehavior>();
 		enemy.maxHealth = 3;
 		enemy.pointsWorth = 100;
@@ -363,7 +409,7 @@ public static class Levels
 	static readonly Dictionary<string, System.Type> bulletKinds = new Dictionary<string, System.Type> {
 		{ "bulletA", typeof(BasicBulletBehavior) }, { "bulletR", typeof(BasicBulletBehavior) }, { "bulletE", typeof(HomingBulletBehavior) },
 		{ "bulletD", typeof(PulseBulletBehavior) }, { "bulletS", typeof(StickyBulletBehavior) }, { "bulletL", typeof(ChainingBulletBehavior) },
-		{ "bulletV", typeof(VortexBehavior) }, { "bulletSnow", typeof(SnowballBehavior) } };
+		{ "bulletV", typeof(VortexBehavior) }, { "bulletSnow", typeof(SnowballBehavior) }, { "bulletO", typeof(BasicBulletBehavior) } };
 
 	static GameObject BulletPrefab(TextAsset sheet, string tag)
 	{

@@ -139,7 +139,6 @@ public class TSGSystem : MonoBehaviour
 		EnemyGroup.Disable();
 		PickupSoundManager.Clear();
 		instance = null;
-		player = null;
 		isPaused = false;
 	}
 

@@ -90,6 +90,51 @@ public class BossTests
 	}
 
 	[Fact]
+	public void ThePaidLevelsBossesFightTheSameWayOnceBoughtAndDownloaded()
+	{
+		Play.Start();
+		Engine.LoadFirstScene("TSGTitle");
+		Play.Frames(2);
+		Play.Click(384, 461);
+		Engine.RunFor(2);
+		Play.Click(384, 500);
+		foreach (string level in new[] { "TSG_3", "TSG_4" })
+		{
+			// The test plays the store's part: the purchase goes through.
+			BillingListener store = (BillingListener)Object.FindObjectOfType(typeof(BillingListener));
+			store.purchaseSucceeded(level == "TSG_3" ? "boomblastica_level3_20120124" : "boomblastica_level4_20120124");
+			Play.Click(384, 430);
+			if (level == "TSG_4") Play.Drag(730, 790, 730, 500, 5);
+			LevelSelectionReference card = UnlockManager.unlockManager.selectionButtons[0].First(c => c.levelScene == level);
+			Play.Click(560, card.button.transform.position.y * Screen.height);
+			Engine.RunFor(3);
+			Assert.True(DlcManager.instance.AllBundlesCached(level, true));
+			ToLevelLoader.SetDestinationLevel(level);
+			Engine.RunFor(1);
+			Assert.Contains(Engine.log, line => line.EndsWith("scene loaded: " + level + " (additive)"));
+			foreach (string tag in level == "TSG_3" ? new[] { "bossSuccubus", "bossVampOrgan" } : new[] { "bossFrost", "bossJackFrost" })
+			{
+				EnemyGroup group = Recycler.RecycleGroup<EnemyGroup>();
+				group.Setup(tag, 1, new Vector2(384, 900));
+				group.Revive();
+				Engine.RunFor(1);
+				BossBehavior boss = Object.FindObjectsOfType(typeof(BossBehavior)).Cast<BossBehavior>().First(b => b.tag == tag && b.IsAlive());
+				Assert.StartsWith("hp bar of", Bar());
+				int bonuses = Engine.log.Count(line => line.Contains("Time bonus: 2000 points"));
+				BossLimbBehavior head = boss.GetComponentsInChildren<BossLimbBehavior>().FirstOrDefault(l => l.name == "Head");
+				if (head != null) head.ReduceHealth(head.maxHealth);
+				else boss.ReduceHealth(boss.maxHealth);
+				Engine.RunFor(6);
+				Assert.False(boss.IsAlive());
+				Assert.Equal(bonuses + 1, Engine.log.Count(line => line.Contains("Time bonus: 2000 points")));
+			}
+			ToLevelLoader.SetDestinationLevel("TSGLevels");
+			Engine.RunFor(1.5f);
+		}
+		Assert.DoesNotContain(Engine.log, line => line.Contains("Error"));
+	}
+
+	[Fact]
 	public void TheTimeBonusRunsFromBestToWorst()
 	{
 		Play.Start();
