@@ -40,7 +40,7 @@ public static class Levels
 		public System.Type kind;
 		public string[] limbs = new string[0];
 		public bool windDown;
-		public float health = 60;
+		public float health = 15;
 	}
 
 	static readonly string[] devilLimbs = { "Head", "Left Wing", "Right Wing", "Left Motor", "Right Motor" };
@@ -140,7 +140,7 @@ public static class Levels
 		Animations(ship, sheet, "player");
 		Collider(ship, 18);
 		PlayerBehavior player = Scenes.Add<PlayerBehavior>(ship);
-		player.maxHealth = 30;
+		player.maxHealth = 100;
 		for (int i = 0; i < spec.weapons.Length; i++)
 			((WeaponBehavior)ship.AddComponent(spec.weaponKinds[i])).ChangeBehavior(spec.weapons[i]);
 		player.curWeapon = (WeaponBehavior)ship.GetComponent(spec.weaponKinds[0]);
@@ -299,6 +299,7 @@ public static class Levels
 			Animations(limb, sheet, spec.tag + "_" + spec.limbs[i].Replace(" ", ""));
 			BossLimbBehavior behavior = Scenes.Add<BossLimbBehavior>(limb);
 			behavior.alive = true;
+			behavior.maxHealth = behavior.health = spec.limbs[i] == "Head" ? 15 : 10;
 			behavior.firingPoints = new[] { Scenes.Obj("Fire Left", -16, 0, -30, limb.transform), Scenes.Obj("Fire Right", 16, 0, -30, limb.transform) };
 			Collider(limb, 40);
 			Scenes.Add<Rigidbody>(limb);

@@ -79,8 +79,6 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public bool isKinematic;
-		public bool useGravity = true;
 	}
 
 	public struct Ray
@@ -113,7 +111,6 @@ namespace UnityEngine
 		{
 			ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
 		}
-		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
 
 		internal static void Reset()
 		{

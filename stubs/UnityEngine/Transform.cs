@@ -100,7 +100,6 @@ namespace UnityEngine
 			return t;
 		}
 		public int GetChildCount() { return children.Count; }
-		public int childCount { get { return children.Count; } }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}
 }
