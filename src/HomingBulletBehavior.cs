@@ -22,8 +22,6 @@ public class HomingBulletBehavior : BasicBulletBehavior
 		base.OnRevived();
 		target = null;
 		targetAcquired = false;
-		lockCollide.gameObject.layer = gameObject.layer;
-		childCollide.gameObject.layer = gameObject.layer;
 	}
 
 	public new void FixedUpdate()

@@ -33,8 +33,13 @@ public class ProjectileBehavior : EntityBehavior
 		frozen = false;
 		dying = false;
 		transform.localScale = transform.localScale * editScale;
-		// One prefab serves both sides, so the side decides the layer and the container.
+		// One prefab serves both sides, so the side decides the layer, its parts' too, and the
+		// container.
 		gameObject.layer = enemyGroup ? BulletGroundingManager.ENEMY_BULLET_LAYER : BulletGroundingManager.PLAYER_BULLET_LAYER;
+		foreach (Transform part in transform)
+		{
+			part.gameObject.layer = gameObject.layer;
+		}
 		transform.parent = Recycler.parentContainers[gameObject.layer];
 		if (mySprite != null)
 		{
