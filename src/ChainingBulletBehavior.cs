@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Lightning: a fast shot that, on hurting an enemy, jumps on to the nearest living enemy it has
 /// not yet struck, until it runs out of links or of its LIFETIME, which the gun sets to the shot's
-/// duration.
+/// duration, or hits a boss's limb.
 /// </summary>
 public class ChainingBulletBehavior : ProjectileBehavior
 {
@@ -34,6 +34,14 @@ public class ChainingBulletBehavior : ProjectileBehavior
 		base.OnTriggerEnter(other);
 		if (!IsAlive() || IsDying() || enemyGroup)
 		{
+			return;
+		}
+		// A boss's limb takes the hit and ends the chain.
+		BossBodyReference bossBodyRef = other.GetComponent<BossBodyReference>();
+		if (bossBodyRef != null && bossBodyRef.limb != null && bossBodyRef.limb.alive)
+		{
+			bossBodyRef.limb.ReduceHealth(damage);
+			StartDeath();
 			return;
 		}
 		EnemyBehavior enemy = other.GetComponent<EnemyBehavior>();

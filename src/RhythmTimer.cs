@@ -106,12 +106,14 @@ public class RhythmTimer : MonoBehaviour {
 					// starts and restartOnVerseChange is set.
 					if (SongManager.CheckIfMarkerPassed(referenceMeasure + totalMeasures, totalBeats + beatOffset + TSGSystem.BEAT_ERROR) || (restartOnVerseChange && SongManager.GetCurVerseStartMeasure() > referenceMeasure && SongManager.CheckIfMarkerPassed(SongManager.GetCurVerseStartMeasure(), 1 + beatOffset))) {
 						if (!loop) {
+							// Stopped before the callback, so a schedule the callback starts on
+							// this timer keeps running.
+							Stop();
 							if (callback != null) {
 								// Sends an "end" action with measure and beat -1 so the callback
 								// can tell the schedule has finished.
 								callback(new ActionBlueprint(-1, -1, "end", null));
 							}
-							Stop();
 							break;
 						} else {
 							referenceMeasure = (restartOnVerseChange && SongManager.GetCurVerseStartMeasure() > referenceMeasure && SongManager.CheckIfMarkerPassed(SongManager.GetCurVerseStartMeasure(), 1 + beatOffset)) ? SongManager.GetCurVerseStartMeasure() : referenceMeasure + totalMeasures;

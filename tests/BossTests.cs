@@ -13,7 +13,7 @@ public class BossTests
 		<enemy name=""enemyB"" track=""bass"" measures=""1"" beats=""0""><action time=""1:1"" type=""move""/></enemy>
 		<enemy name=""" + boss + @""" track=""drums"" measures=""2"" beats=""0""><action time=""1:1"" type=""move""/><action time=""1:3"" type=""spawn""/><action time=""2:1"" type=""shoot"" bulletCount=""3"" spreadAngle=""60"" fireDelayPerBeat=""0""/></enemy>
 		<verse track=""verse1"" measures=""" + measures + @""" beats=""0""><action time=""1:1"" type=""spawn"" enemy=""" + boss + @""" amount=""1"" moveType=""individual"" shape=""point"" spawnPoint=""0.5,0.8""/></verse>
-		<verse track=""verse2"" measures=""40"" beats=""0""/>
+		<verse track=""verse2"" measures=""40"" beats=""0""><action time=""2:1"" type=""resumeFire""/></verse>
 		<verse track=""verse1"" measures=""1"" beats=""0""/>
 	</song>"; }
 
@@ -63,6 +63,8 @@ public class BossTests
 		Engine.RunFor(1.5f);
 		Assert.Equal(2, SongManager.GetCurVerse());
 		Assert.Equal("verse2", SongManager.GetBaselineSoundChannel().clip.name);
+		Engine.RunFor(1);
+		Assert.True(TSGSystem.player.canFire);
 		Assert.DoesNotContain(Minions(), e => e.IsAlive() && !e.IsLeaving());
 	}
 

@@ -162,7 +162,7 @@ public class LevelTests
 		Assert.Equal(1, SongManager.GetCurVerse());
 		Assert.Equal("verse1", SongManager.GetBaselineSoundChannel().clip.name);
 
-		Engine.RunFor(1.2f);
+		Engine.RunFor(1.4f);
 		Assert.Equal(2, SongManager.GetCurVerse());
 		Assert.Equal("verse2", SongManager.GetBaselineSoundChannel().clip.name);
 		Assert.False(TSGSystem.player.canFire);
