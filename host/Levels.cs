@@ -40,7 +40,6 @@ public static class Levels
 		public System.Type kind;
 		public string[] limbs = new string[0];
 		public bool windDown;
-		public float health = 15;
 	}
 
 	static readonly string[] devilLimbs = { "Head", "Left Wing", "Right Wing", "Left Motor", "Right Motor" };
@@ -232,9 +231,7 @@ public static class Levels
 		high.rank_scores = Scenes.Text("Top Scores", 0.65f, 0.5f, "", t).guiText;
 		system.highScore = high;
 		system.enterNameAlert = Scenes.Add<EnterNameAlert>(Scenes.Text("Enter Name", 0.83f, 0.288f, "<- your name", t));
-		Button("Continue Button", 0.5f, 0.15f, "ok", null, "LoadLevelWithSplash").transform.parent = t;
-		GameObject.Find("Continue Button").GetComponent<GuiButton>().stringVariable = "TSGLevels";
-		GameObject.Find("Continue Button").GetComponent<GuiButton>().messagee = GameObject.Find("Continue Button");
+		Menus.Button("Continue Button", 0.5f, 0.15f, "ok", null, "LoadLevelWithSplash", "TSGLevels", t);
 		Menus.Fader(null);
 
 		GameObject strip = Scenes.Obj("Achievement Strip", 0, 0, 30);
@@ -272,7 +269,7 @@ public static class Levels
 			Collider(root, 60);
 		}
 		BossBehavior boss = (BossBehavior)root.AddComponent(spec.kind);
-		boss.maxHealth = spec.health;
+		boss.maxHealth = 15;
 		boss.pointsWorth = 1000;
 		boss.windDownPhaseFollows = spec.windDown;
 
@@ -491,12 +488,7 @@ public static class Levels
 
 	static GameObject Texture(string name, float x, float y, string texture)
 	{
-		GameObject go = Scenes.Obj(name, x, y, 2);
-		go.transform.localScale = new Vector3(0, 0, 1);
-		GUITexture t = Scenes.Add<GUITexture>(go);
-		t.texture = Scenes.Load<Texture>("Gui/" + texture);
-		t.pixelInset = new Rect(-40, -40, 80, 80);
-		return go;
+		return Menus.Texture(name, x, y, 2, texture, 80, 80);
 	}
 
 	static GameObject Button(string name, float x, float y, string texture, GameObject messagee, string message)
