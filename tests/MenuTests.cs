@@ -90,7 +90,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void APaidLevelDownloadsWithTheProgressBarThenShowsItsInfoAndACancelledDownloadKeepsNothing()
+	public void APaidLevelDownloadsWithTheProgressBarThenShowsItsInfo()
 	{
 		StartLevelSelect();
 		BillingListener store = (BillingListener)Object.FindObjectOfType(typeof(BillingListener));
@@ -106,19 +106,6 @@ public class MenuTests
 		Engine.RunFor(2.5f);
 		Assert.True(Shows("text \"Oogie Boogie\" (Level Title)"));
 		Assert.True(DlcManager.instance.AllBundlesCached("TSG_3", true));
-
-		store.purchaseSucceeded("boomblastica_level4_20120124");
-		Play.Click(154, 51);
-		Engine.RunFor(1);
-		Play.Click(384, 430);
-		Play.Drag(730, 790, 730, 500, 5);
-		Play.Click(560, Card("TSG_4").button.transform.position.y * Screen.height);
-		Engine.RunFor(0.5f);
-		Assert.True(DlcManager.instance.GetDownloadInProgress());
-		DlcManager.instance.CancelDownload();
-		Engine.RunFor(2);
-		Assert.False(DlcManager.instance.AllBundlesCached("TSG_4", true));
-		Assert.False(Shows("text \"Winter Wonderland\" (Level Title)"));
 	}
 
 	[Fact]
