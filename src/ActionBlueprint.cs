@@ -58,7 +58,7 @@ public class ActionBlueprint
             // Time is "measure:beat", e.g. "4:2.5" gives measure 4 and beat 2.5.
             string[] timeData = TSGSystem.GetAttribute(action, "time").Split(':');
             this.measure = System.Convert.ToInt32(timeData[0]);
-            this.beat = System.Convert.ToSingle(timeData[1]);
+            this.beat = System.Convert.ToSingle(timeData[1], System.Globalization.CultureInfo.InvariantCulture);
             this.name = TSGSystem.GetAttribute(action, "type");
             if (action.HasAttribute("projectile"))
             {
@@ -76,7 +76,7 @@ public class ActionBlueprint
                 {
                     string[] splitDurationData = TSGSystem.GetAttribute(action, "duration").Split(':');
                     this.durationMeasure = System.Convert.ToInt32(splitDurationData[0]);
-                    this.durationBeat = System.Convert.ToSingle(splitDurationData[1]);
+                    this.durationBeat = System.Convert.ToSingle(splitDurationData[1], System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                 {

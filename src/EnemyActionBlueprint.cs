@@ -25,7 +25,7 @@ public class EnemyActionBlueprint : ActionBlueprint
         {
             string[] timeData = TSGSystem.GetAttribute(action, "time").Split(':');
             this.measure = System.Convert.ToInt32(timeData[0]);
-            this.beat = System.Convert.ToSingle(timeData[1]);
+            this.beat = System.Convert.ToSingle(timeData[1], System.Globalization.CultureInfo.InvariantCulture);
             this.name = TSGSystem.GetAttribute(action, "type");
         }
         catch

@@ -510,7 +510,7 @@ public class EnemyGroup : RecyclableGroup
 			// a colon Substring throws ArgumentOutOfRangeException.
 			int index = time.IndexOf(":");
       		int measures = int.Parse(time.Substring(0, index));
-	  		float beats = float.Parse(time.Substring(index + 1));
+	  		float beats = float.Parse(time.Substring(index + 1), System.Globalization.CultureInfo.InvariantCulture);
 			
 			SetExitTime(SongManager.ToSeconds(measures, beats));
 		}

@@ -89,6 +89,7 @@ public class ScriptSystem : MonoBehaviour
 				foreach (Touch touch in Input.touches) {
 					if (!beingTouched && isDoneTrans) {
 							if (touch.position.x/Screen.width < 0.88f || touch.position.y/Screen.height < 0.92f) {
+								this.touch = touch;
 								NextScene();
 							}
 					}
@@ -117,7 +118,7 @@ public class ScriptSystem : MonoBehaviour
 		
 			if (ableToPass) {
 				if (isDoneTrans) {
-					if(whiteFlash[scene-1]) {
+					if(whiteFlash[iScene]) {
 						whiteBox.guiTexture.color = new Color(1,1,1,UnityEngine.Random.value); }
 					else {
 						whiteBox.guiTexture.color = new Color(0,0,0,0); }
@@ -125,7 +126,7 @@ public class ScriptSystem : MonoBehaviour
 					alpha+= 0.05f;
 					if (alpha > 0.5f)
 					{
-						whiteFlash[scene-1] = false;
+						whiteFlash[iScene] = false;
 						alpha = 0.5f;
 					}
 					animationScene.guiTexture.color = new Color (0.5f, 0.5f, 0.5f, alpha);
@@ -158,7 +159,7 @@ public class ScriptSystem : MonoBehaviour
 						}
 						if(scene <= textures.Length) {
 							animationScene.guiTexture.texture = textures[scene-1];
-							if(useBorder[scene-1]) {
+							if(useBorder[iScene]) {
 								borderGUI.guiTexture.texture = border;}
 							else {
 								borderGUI.guiTexture.texture = empty;}

@@ -132,6 +132,8 @@ public class SongManager
 
                     WWW www1 = new WWW(platformify + Application.loadedLevelName + "_musicPackage.unity3d");
                     tempClips = www1.assetBundle.LoadAll();
+                    www1.assetBundle.Unload(false);
+                    www1.Dispose();
                 }
             }
             else
@@ -454,9 +456,8 @@ public class SongManager
 
 	    List<ActionBlueprint> verseTimings = new List<ActionBlueprint>();
 
-	    // With 3 verses, the call made while curVerse is 2 ends the song instead of starting
-	    // another verse.
-	    if (curVerse + 1 >= curSong.transcriptVerses.Count)
+	    // With 3 verses, the call made while curVerse is 3, after the last verse, ends the song.
+	    if (curVerse >= curSong.transcriptVerses.Count)
 	    {
 		    EndSong();
 		    return;
@@ -705,12 +706,12 @@ public class SongManager
             if (exit != string.Empty)
             {
                 // exit is measure:beat relative to the current verse: with the verse starting at
-                // measure 9, 3:2.5 becomes measure 11, and ToSeconds(11, 2.5) at tempo 120 is 0.5
-                // × 46.5 = 23.25 seconds.
+                // measure 9, 3:2.5 becomes measure 11, and ToSeconds(10, 1.5) at tempo 120 is 0.5
+                // × 41.5 = 20.75 seconds.
                 int colonIndex = exit.IndexOf(":");
                 int exitMeasure = int.Parse(exit.Substring(0, colonIndex)) + GetCurVerseStartMeasure() - 1;
-                float exitBeat = float.Parse(exit.Substring(colonIndex + 1));
-                eGroup.SetExitTime(SongManager.ToSeconds(exitMeasure, exitBeat));
+                float exitBeat = float.Parse(exit.Substring(colonIndex + 1), System.Globalization.CultureInfo.InvariantCulture);
+                eGroup.SetExitTime(SongManager.ToSeconds(exitMeasure - 1, exitBeat - 1));
             }
 	    }
 	    else if (tag == "ceaseFire")
@@ -950,9 +951,8 @@ public class SongManager
     }
     public static int GetCurBeat()
     {
-        // Divides by 960 rather than 240: at tempo 120 and 30 s elapsed it returns 4 while
-        // GetCurMeasure returns 16.
-        return 1 + (int)(songStopWatch.ElapsedMilliseconds / 1000f * tempo / 960f);
+        // One-based: at tempo 120, 30 s elapsed gives 1 + 60 = 61.
+        return 1 + (int)(songStopWatch.ElapsedMilliseconds / 1000f * tempo / 60f);
     }
     public static int GetCurVerse()
     {

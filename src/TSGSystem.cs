@@ -191,7 +191,7 @@ public class TSGSystem : MonoBehaviour
 			}
 		}
 		return new RhythmBehaviorBlueprint(behaviorName, GetAttribute(behavior, "track"),
-			System.Convert.ToInt32(GetAttribute(behavior, "measures")), System.Convert.ToSingle(GetAttribute(behavior, "beats")), firstAction);
+			System.Convert.ToInt32(GetAttribute(behavior, "measures")), System.Convert.ToSingle(GetAttribute(behavior, "beats"), System.Globalization.CultureInfo.InvariantCulture), firstAction);
 	}
 
 	private static Dictionary<string, Rect> ReadRects(TextAsset file)

@@ -146,14 +146,16 @@ public class LevelTests
 		<weapon name=""seeker""><tier track=""lead"" measures=""1"" beats=""0""><action time=""1:1"" type=""shoot"" projectile=""bulletE""/></tier></weapon>
 		<weapon name=""pulse""><tier track=""lead"" measures=""1"" beats=""0""><action time=""1:1"" type=""shoot"" projectile=""bulletD""/></tier></weapon>
 		<enemy name=""enemyA"" track=""bass"" measures=""1"" beats=""0""><action time=""1:1"" type=""move"" duration=""1""/></enemy>
-		<verse track=""verse1"" measures=""2"" beats=""0""><action time=""1:1"" type=""spawn"" enemy=""enemyA"" amount=""2"" moveType=""individual"" shape=""horiz"" spawnPoint=""0.5,0.9""/></verse>
-		<verse track=""verse2"" measures=""2"" beats=""0""><action time=""1:1"" type=""ceaseFire""/></verse>
+		<verse track=""verse1"" measures=""2"" beats=""0""><action time=""1:1"" type=""spawn"" enemy=""enemyA"" amount=""2"" moveType=""individual"" shape=""horiz"" spawnPoint=""0.5,0.9"" exit=""2:1""/></verse>
+		<verse track=""verse2"" measures=""2"" beats=""0""><action time=""1:1.5"" type=""ceaseFire""/></verse>
 		<verse track=""verse1"" measures=""2"" beats=""0""/>
 	</song>";
 
 	[Fact]
-	public void TheVersesChangeOnTheirMeasuresAndTheSongEndsAtTheLast()
+	public void TheVersesChangeOnTheirMeasuresAndTheSongEndsAfterTheLast()
 	{
+		// A comma-decimal locale reads the song's beats the same way.
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		Play.Start();
 		Engine.LoadFirstScene("TSG_1");
 		TSGSystem system = TSGSystem.GetInstance();
@@ -161,14 +163,24 @@ public class LevelTests
 		Play.Frames(2);
 		Assert.Equal(1, SongManager.GetCurVerse());
 		Assert.Equal("verse1", SongManager.GetBaselineSoundChannel().clip.name);
+		// The group exits at the verse's second measure, half a second in at tempo 480.
+		EnemyGroup exiting = Object.FindObjectsOfType(typeof(EnemyGroup)).Cast<EnemyGroup>().Single(g => g.IsAlive());
+		Assert.InRange(exiting.exitTime, 0.45f, 0.6f);
 
 		Engine.RunFor(1.4f);
+		Assert.InRange(SongManager.GetCurBeat(), 4 * SongManager.GetCurMeasure() - 3, 4 * SongManager.GetCurMeasure());
 		Assert.Equal(2, SongManager.GetCurVerse());
 		Assert.Equal("verse2", SongManager.GetBaselineSoundChannel().clip.name);
 		Assert.False(TSGSystem.player.canFire);
 		Assert.False(system.resultsScreen.active);
 
 		Engine.RunFor(1.2f);
+		Assert.Equal(3, SongManager.GetCurVerse());
+		Assert.Equal("verse1", SongManager.GetBaselineSoundChannel().clip.name);
+		Assert.False(system.resultsScreen.active);
+
+		Engine.RunFor(1);
+		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 		Assert.True(system.resultsScreen.active);
 		Assert.Contains(Engine.log, line => line.Contains("The song is over"));
 	}

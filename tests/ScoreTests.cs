@@ -13,7 +13,7 @@ public class ScoreTests
 		<verse track=""verse2"" measures=""1"" beats=""0""/>
 	</song>";
 
-	// Plays TSG_1 with a one-verse song to its end, with the score it makes.
+	// Plays TSG_1 with a short song to its end, with the score it makes.
 	static void PlayToTheEnd(int score, int kills, int difficulty)
 	{
 		PlayerPrefs.SetInt("Difficulty", difficulty);
@@ -22,7 +22,7 @@ public class ScoreTests
 		Play.Frames(2);
 		TSGSystem.player.score = score;
 		TSGSystem.player.kills = kills;
-		Engine.RunFor(1.5f);
+		Engine.RunFor(2);
 	}
 
 	static bool Shows(string text)

@@ -53,6 +53,8 @@ public class StoryTests
 		Play.Click(384, 500);
 		Engine.RunFor(1);
 		Assert.Equal(new Color(1, 235f / 255, 4f / 255, 1), script.topText.material.color);
+		// The third panel's own action has no border, though the second panel's second has one.
+		Assert.Same(script.empty, script.borderGUI.texture);
 	}
 
 	[Fact]
