@@ -144,6 +144,7 @@ public class AlienChoirBossBehavior : BossBehavior {
 
 	public override void OnRevived() {
 		base.OnRevived();
+		deathTimer = 5.0f;
 		lastMovePosition = transform.position;
 		// Entrance target is horizontally centred, 200 scaled units below the top camera edge.
 		targetPosition = new Vector3(TSGSystem.worldHalfWidth, 0, TSGSystem.GetTopCameraEdge() - 200 * TSGSystem.heightScale);
@@ -353,9 +354,9 @@ public class AlienChoirBossBehavior : BossBehavior {
 			if (pulseLife == string.Empty) {
 				pulseLife = "-1.0";
 			}
-			// Despite its name, GetBeatsPerSecond is multiplied by the per-beat count. Example:
-			// 0.5 per unit times 2 gives a 1.0 gap, and 5 bullets give fireTime 5.0.
-			float beatDelay = SongManager.GetBeatsPerSecond() * Convert.ToSingle(delayPerBeat);
+			// The per-beat count over beats per second: 0.5 over 2 gives a 0.25 gap, and 5 bullets
+			// give fireTime 1.25.
+			float beatDelay = Convert.ToSingle(delayPerBeat) / SongManager.GetBeatsPerSecond();
 			float fireTime = int.Parse(bulletCount) * beatDelay;
 			curSequence.Setup(
 				proj,
@@ -422,6 +423,7 @@ public class AlienChoirBossBehavior : BossBehavior {
 	void SpawnExplosion(Vector3 pos){
 		ExplosionBehavior e = Recycler.RecyclePrefab("bossExplosion") as ExplosionBehavior;
 		e.transform.position = pos;
+		e.transform.localScale = Vector3.one;
 		e.Revive();
 	}
 	void SpawnExplosion(Vector3 pos, Vector3 scale){

@@ -56,6 +56,8 @@ public class BossBehavior : EnemyBehavior {
 		// Recycled bosses keep isDead from their last life, so it must be reset or OnKilled would
 		// return early.
 		isDead = false;//recycling bug
+		windingDownTimer = 0;
+		isWindingDown = false;
 		bossPush.isOn = true;
 		
 		if(!cameo && !normal){

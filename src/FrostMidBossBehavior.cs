@@ -286,9 +286,9 @@ public class FrostMidBossBehavior : BossBehavior {
 				}
 
 				float normalAngle;
-                if (Math.Abs(xDir) > Math.Abs(yDir))
+                if (Math.Abs(xDir) < Math.Abs(yDir))
                 {
-					// Nearest edge is picked by the larger distance, and normalAngle points away
+					// Nearest edge is picked by the smaller distance, and normalAngle points away
 					// from it.
 					normalAngle = xDir > 0 ? 270 : 90;
                 }
@@ -469,7 +469,7 @@ public class FrostMidBossBehavior : BossBehavior {
 			scale = "1";
 		}
 
-		float beatDelay = SongManager.GetBeatsPerSecond() * Convert.ToSingle(delayPerBeat);
+		float beatDelay = Convert.ToSingle(delayPerBeat) / SongManager.GetBeatsPerSecond();
 		float fireTime = int.Parse(bulletCount) * beatDelay;
 		curSequence = new FrostFiringSequence();
 		curSequence.Setup(

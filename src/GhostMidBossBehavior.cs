@@ -56,7 +56,7 @@ public class GhostMidBossBehavior : BossBehavior {
 		}
 		
 		// lock height
-		targetPosition.y = myTransform.position.y;
+		targetPosition.y = 0;
 		
 		// Velocity change.
 		velocity+= targetPosition.normalized * acceleration * Time.fixedDeltaTime;
@@ -240,9 +240,9 @@ public class GhostMidBossBehavior : BossBehavior {
 			ss = "1";
 		}
 		
-		// For example, 2 beats per second with fireDelayPerBeat 0.5 gives delayPerBeat 1. With
-		// bulletCount 4, fireDelay is 4. The fireDelay attribute itself is read but not passed on.
-		float delayPerBeat = SongManager.GetBeatsPerSecond() * System.Convert.ToSingle(fdpb);
+		// For example, 2 beats per second with fireDelayPerBeat 0.5 gives delayPerBeat 0.25. With
+		// bulletCount 4, fireDelay is 1. The fireDelay attribute itself is read but not passed on.
+		float delayPerBeat = System.Convert.ToSingle(fdpb) / SongManager.GetBeatsPerSecond();
 		float fireDelay = (int.Parse(bc) * delayPerBeat);
 		
 		curSequence = new FiringSequence();

@@ -150,6 +150,7 @@ public class GuitarDevilBossBehavior : BossBehavior {
 	
 	public override void OnRevived() {
 		base.OnRevived();
+		deathTimer = 5f;
 		
 		lastMovePosition = transform.position;
 		// On revive the boss enters toward the horizontal centre, 200 scaled units below the top
@@ -220,14 +221,10 @@ public class GuitarDevilBossBehavior : BossBehavior {
 		}
 		
 		if(actionState != BossBehavior.ENTRANCE) {
-			actionState = BossBehavior.SHOOTING;
-			curSequence = new FiringSequence();
-			
 			string limbToFire = action.element.GetAttribute("limbToFire");
 			
 			// Each side falls back to its other limb when the named one is dead. With both dead,
-			// no pattern is fired, but the state has already been set to shooting and curSequence
-			// replaced, so firingSequence is left as it was.
+			// no pattern is fired, and the state and the running sequence are left as they were.
 			if(limbToFire != null) {
 				switch(limbToFire) {
 					case "lWing" : 
@@ -300,6 +297,8 @@ public class GuitarDevilBossBehavior : BossBehavior {
 				}
 				firePointCounter = 0;
 			}
+			actionState = BossBehavior.SHOOTING;
+			curSequence = new FiringSequence();
 			
 			string pr = action.element.GetAttribute("projectile");
 			string bc = action.element.GetAttribute("bulletCount");
@@ -359,7 +358,7 @@ public class GuitarDevilBossBehavior : BossBehavior {
 				ss = "1";
 			}
 			
-			float delayPerBeat = SongManager.GetBeatsPerSecond() * System.Convert.ToSingle(fdpb);
+			float delayPerBeat = System.Convert.ToSingle(fdpb) / SongManager.GetBeatsPerSecond();
 			float fireDelay = (int.Parse(bc) * delayPerBeat);
 			
 			curSequence.Setup(pr, System.Convert.ToInt32(bc),  fireDelay, FiringSequence.TARGETEDSTREAM, transform.position,
@@ -419,6 +418,7 @@ public class GuitarDevilBossBehavior : BossBehavior {
 	private void SpawnExplosion(Vector3 pos) {
 		var explosion = Recycler.RecyclePrefab("bossExplosion") as ExplosionBehavior;
 		explosion.transform.position = pos;
+		explosion.transform.localScale = Vector3.one;
 		explosion.Revive();
 	}
 	

@@ -140,6 +140,7 @@ public class JackFrostBossBehavior: BossBehavior
 	public override void OnRevived()
 	{	
 		base.OnRevived();
+		deathTimer = 5;
 		lastMovePosition = transform.position;
 		// Entrance target is horizontally centred, 200 height-scaled units below the top camera
 		// edge.
@@ -445,9 +446,9 @@ public class JackFrostBossBehavior: BossBehavior
 				if(speedScale == string.Empty)
 					speedScale = "1";
 				
-				// Beats per second times fireDelayPerBeat. For example, 2 × 0.5 = 1, and with
-				// bulletCount 3, canFire = 3.
-				float val = SongManager.GetBeatsPerSecond() * Convert.ToSingle(fireDelayPerBeat);
+				// fireDelayPerBeat over beats per second. For example, 0.5 / 2 = 0.25, and with
+				// bulletCount 3, canFire = 0.75.
+				float val = Convert.ToSingle(fireDelayPerBeat) / SongManager.GetBeatsPerSecond();
 				float canFire = int.Parse(bulletCount) * val;
 			
 				curSequence.Setup(projectile, Convert.ToInt32(bulletCount), canFire,

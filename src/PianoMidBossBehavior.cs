@@ -240,7 +240,7 @@ public class PianoMidBossBehavior : BossBehavior
 		if(speedScale == string.Empty)
 			speedScale = "1";
 
-		float val = SongManager.GetBeatsPerSecond() * Convert.ToSingle(fireDelayPerBeat);
+		float val = Convert.ToSingle(fireDelayPerBeat) / SongManager.GetBeatsPerSecond();
 		float canFire = int.Parse(bulletCount) * val;
 		
 		curSequence = new FiringSequence();

@@ -199,9 +199,9 @@ public class SuccubusMidBossBehavior : BossBehavior
 		if (speedScale == string.Empty) speedScale = "1";
 		
 		// Every attribute falls back to a default when it is absent. The delay uses beats per
-		// second, so for example 2 beats per second with fireDelayPerBeat 0.5 gives 1, and 3
-		// bullets then give a total delay of 3.
-		float fireDelaySeconds = SongManager.GetBeatsPerSecond() * System.Convert.ToSingle(fireDelayPerBeat);
+		// second, so for example 2 beats per second with fireDelayPerBeat 0.5 gives 0.25, and 3
+		// bullets then give a total delay of 0.75.
+		float fireDelaySeconds = System.Convert.ToSingle(fireDelayPerBeat) / SongManager.GetBeatsPerSecond();
 		float delay = int.Parse(bulletCount) * fireDelaySeconds;
 		
 		curSequence = new FiringSequence();

@@ -127,6 +127,7 @@ public class VampOrganBossBehavior : BossBehavior
 
 	public override void OnRevived() {
 		base.OnRevived();
+		deathTimer = 5;
 		
 		lastMovePosition = transform.position;
 		
@@ -209,7 +210,7 @@ public class VampOrganBossBehavior : BossBehavior
                     TSGSystem.GetTopCameraEdge() - 200 * TSGSystem.heightScale
             );
 				
-				SpawnTeleportBack(gameObject.transform.position);
+				SpawnTeleportBack(targetPosition);
 				gameObject.transform.position = targetPosition;
 				teleporting = false;
 				
@@ -360,7 +361,7 @@ public class VampOrganBossBehavior : BossBehavior
 			if (pulseLife == string.Empty) pulseLife = "-1.0";
 			if (speedScale == string.Empty) speedScale = "1";
 			
-			float fireDelaySeconds = SongManager.GetBeatsPerSecond() * System.Convert.ToSingle(fireDelayPerBeat);
+			float fireDelaySeconds = System.Convert.ToSingle(fireDelayPerBeat) / SongManager.GetBeatsPerSecond();
 			float delay = int.Parse(bulletCount) * fireDelaySeconds;
 			
 			curSequence = new FiringSequence();

@@ -66,6 +66,13 @@ public class BossTests
 		Engine.RunFor(1);
 		Assert.True(TSGSystem.player.canFire);
 		Assert.DoesNotContain(Minions(), e => e.IsAlive() && !e.IsLeaving());
+
+		// Brought back and beaten again, it fades its track over a new wind-down.
+		piano.Revive();
+		Play.Frames(2);
+		piano.ReduceHealth(piano.maxHealth);
+		Engine.RunFor(0.5f);
+		Assert.InRange(SongManager.soundChannelWithAudioClipDict[piano.musicBehavior.GetMusicTrack()].volume, 0.5f, 0.99f);
 	}
 
 	[Fact]
@@ -75,13 +82,22 @@ public class BossTests
 		BossLimbBehavior[] limbs = devil.GetComponentsInChildren<BossLimbBehavior>();
 		BossLimbBehavior head = limbs.First(l => l.name == "Head");
 		BossLimbBehavior wing = limbs.First(l => l.name == "Left Wing");
+		BossLimbBehavior motor = limbs.First(l => l.name == "Left Motor");
 
 		wing.ReduceHealth(wing.maxHealth);
+		motor.ReduceHealth(motor.maxHealth);
 		Assert.False(wing.alive);
 		Assert.True(devil.IsAlive() && !devil.IsDying());
 		Assert.Equal("hp bar of \"Lord of Ash\" at 100%", Bar());
 		head.ReduceHealth(head.maxHealth / 2);
 		Assert.Equal("hp bar of \"Lord of Ash\" at 50%", Bar());
+		// A shoot on a side with no limb left fires nothing and leaves the boss as it was.
+		Engine.RunFor(2);
+		int state = devil.actionState;
+		System.Xml.XmlDocument shoot = new System.Xml.XmlDocument();
+		shoot.LoadXml("<action time=\"1:1\" type=\"shoot\" limbToFire=\"lWing\"/>");
+		devil.OnShootAction(new ActionBlueprint(shoot.DocumentElement));
+		Assert.Equal(state, devil.actionState);
 		head.ReduceHealth(head.maxHealth);
 		Assert.True(devil.IsDying());
 		Assert.All(limbs, l => Assert.False(l.alive));
@@ -89,6 +105,13 @@ public class BossTests
 		Assert.True(devil.IsAlive());
 		Engine.RunFor(1);
 		Assert.False(devil.IsAlive());
+
+		// Brought back, it dies as slowly again.
+		devil.Revive();
+		Engine.RunFor(1);
+		head.ReduceHealth(head.maxHealth);
+		Engine.RunFor(4.5f);
+		Assert.True(devil.IsAlive());
 	}
 
 	[Fact]
