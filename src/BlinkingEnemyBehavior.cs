@@ -246,7 +246,7 @@ public class BlinkingEnemyBehavior : EnemyBehavior {
 			// of the view.
 			myTransform.position = new Vector3(TSGSystem.GetLeftCameraEdge() + (TSGSystem.GetRightCameraEdge() - TSGSystem.GetLeftCameraEdge())*Random.value,
 												myTransform.position.y, 
-												TSGSystem.GetBottomCameraEdge() + (TSGSystem.GetTopCameraEdge() - TSGSystem.GetBottomCameraEdge()*0.5f + (TSGSystem.GetTopCameraEdge() - TSGSystem.GetBottomCameraEdge())*0.5f*Random.value) );
+												TSGSystem.GetBottomCameraEdge() + ((TSGSystem.GetTopCameraEdge() - TSGSystem.GetBottomCameraEdge())*0.5f + (TSGSystem.GetTopCameraEdge() - TSGSystem.GetBottomCameraEdge())*0.5f*Random.value) );
 			StartCoroutine(AnimateOnRespawn());
 			blinking = false;
 		}

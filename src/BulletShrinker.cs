@@ -1,6 +1,6 @@
 using UnityEngine;
 
-[RequireComponent(typeof(Collider))]
+[RequireComponent(typeof(SphereCollider))]
 public class BulletShrinker : MonoBehaviour {
 
 	// Used to name layer values to make layer intentions clear

@@ -68,9 +68,9 @@ public class FiringSequence{
 			this.sequencePauseTime = fireDelay;
 		}
 		else{
-			// With no delay the pause spreads bullets over the duration: 10 bullets in 2 s gives
-			// 0.2 s each.
-			this.sequencePauseTime = this.dur/this.bullets;
+			// With no delay the pause spreads bullets, or whole waves when they fan out, over the
+			// duration: 10 bullets in 2 s gives 0.2 s each, 2 waves of them 1 s each.
+			this.sequencePauseTime = this.dur/(waveSpread == 0.0f ? this.bullets : numberOfWaves);
 		}
 		
 		this.nextSequenceTime = this.sequenceStart + this.sequencePauseTime;

@@ -50,7 +50,7 @@ public class GUIJoystick : MonoBehaviour {
 						beingTouched = true;
 					}
 				} else if(t.fingerId == touch.fingerId) {
-					if(t.phase == TouchPhase.Ended)
+					if(t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
 						beingTouched = false;
 					else
 						touch = t;

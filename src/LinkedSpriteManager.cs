@@ -66,7 +66,8 @@ public class LinkedSpriteManager : SpriteManager {
 						tempSprite.animCompleteDelegate();
 					}
 				}
-				i++;
+				else
+					i++;
 			}
 			// we only change the mesh uvs if there is an animating sprite
 			uvsChanged = true;

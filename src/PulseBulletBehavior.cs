@@ -69,11 +69,11 @@ public class PulseBulletBehavior : ProjectileBehavior {
 				HomingBulletBehavior childHb = other.GetComponent<HomingBulletCollide>().hb;
 				if (childHb != null && childHb.IsAlive() && !childHb.IsDying()) {
 					if (!childHb.enemyGroup) {
-						childHb.target = TSGSystem.player;
 						Vector3 relPos = childHb.transform.position - transform.position;
 						// Only shots ahead of the pulse and no stronger than its current damage
 						// are turned back; anything else falls through to the hits below.
 						if (Vector3.Dot(relPos, transform.forward) > 0 && childHb.damage <= damage) {
+							childHb.target = TSGSystem.player;
 							// Halving the direction before reflecting does not change the
 							// resulting facing, since only direction is used.
 							childHb.transform.forward = Vector3.Reflect(childHb.transform.forward / 2.0f, transform.forward);
@@ -119,12 +119,12 @@ public class PulseBulletBehavior : ProjectileBehavior {
 				HomingBulletBehavior childHb = other.GetComponent<HomingBulletCollide>().hb;
 				if (childHb != null && childHb.IsAlive() && !childHb.IsDying()) {
 					if (childHb.enemyGroup) {
-						// The homing shot drops its enemy target so it picks a new one for the
-						// player side.
-						childHb.targetAcquired = false;
-						childHb.target = null;
 						Vector3 relPos = childHb.transform.position - transform.position;
 						if (Vector3.Dot(relPos, transform.forward) > 0 && childHb.damage <= damage) {
+							// The turned shot drops its target so it picks a new one for the
+							// player side.
+							childHb.targetAcquired = false;
+							childHb.target = null;
 							childHb.transform.forward = Vector3.Reflect(childHb.transform.forward / 2.0f, transform.forward);
 							childHb.enemyGroup = false;
 							other.gameObject.layer = BulletGroundingManager.PLAYER_BULLET_LAYER;

@@ -34,9 +34,9 @@ public class SeekerBehavior : WeaponBehavior
             }
             else
             {
-                // Spreads around the base angle; with amount 3 the spread is 10, giving -15, -5
-                // and 5 degrees.
-                bTransform.localEulerAngles = new Vector3(0, angle + (i - amount / 2f) * spread, 0);
+                // Spreads around the base angle; with amount 3 the spread is 10, giving -10, 0
+                // and 10 degrees.
+                bTransform.localEulerAngles = new Vector3(0, angle + (i - (amount - 1) / 2f) * spread, 0);
             }
             bBehavior.editScale = projSize;
             bBehavior.Revive();

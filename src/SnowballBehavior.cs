@@ -30,6 +30,7 @@ public class SnowballBehavior : ProjectileBehavior {
 
 	public override void OnRevived() {
 		base.OnRevived();
+		currentScale = 0.1f;
 		transform.localScale = new Vector3(0.1f, 1.0f, 0.1f);
 	}
 
@@ -78,6 +79,5 @@ public class SnowballBehavior : ProjectileBehavior {
 			StartDeath();
 			return;
 		}
-		base.OnTriggerEnter(other);
 	}
 }

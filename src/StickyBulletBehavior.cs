@@ -62,7 +62,7 @@ public class StickyBulletBehavior : ProjectileBehavior {
 			if (bullet != null && bullet.IsAlive() && !bullet.IsDying()) {
 				if (!bullet.pierce && !pierce) {
 					ProjectileBehavior otherBullet = other.GetComponent<ProjectileBehavior>();
-					if (enemyGroup && otherBullet.enemyGroup) {
+					if (enemyGroup == otherBullet.enemyGroup) {
 						stuckBullet = otherBullet;
 						// The host gains this bullet's damage; this bullet then only rides along
 						// and deals nothing itself.
@@ -119,7 +119,6 @@ public class StickyBulletBehavior : ProjectileBehavior {
 				StartDeath();
 				return;
 			}
-			base.OnTriggerEnter(other);
 		}
 	}
 }

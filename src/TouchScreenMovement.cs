@@ -76,7 +76,7 @@ public class TouchScreenMovement : MonoBehaviour
             }
             else
             {
-                if (Input.GetTouch(0).phase == TouchPhase.Ended)
+                if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
                 {
                     if (playerBehavior != null)
                     {

@@ -22,6 +22,7 @@ public class VortexBehavior : ProjectileBehavior {
 	public override void OnRevived() {
 		// A fresh array on each revive drops references held from the previous life.
 		collectedBullets = new ProjectileBehavior[absorbCap];
+		numBullets = 0;
 		base.OnRevived();
 	}
 
@@ -137,7 +138,7 @@ public class VortexBehavior : ProjectileBehavior {
 				curBullet.transform.rotation = angle;
 			}
 		}
-		collectedBullets = new ProjectileBehavior[10];
+		collectedBullets = new ProjectileBehavior[absorbCap];
 		numBullets = 0;
 		if (IsAlive() && !IsDying()) {
 			StartDeath();
@@ -154,7 +155,7 @@ public class VortexBehavior : ProjectileBehavior {
 				curBullet.Kill();
 			}
 		}
-		collectedBullets = new ProjectileBehavior[10];
+		collectedBullets = new ProjectileBehavior[absorbCap];
 		numBullets = 0;
 		StartDeath();
 	}

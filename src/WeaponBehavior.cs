@@ -46,9 +46,8 @@ public class WeaponBehavior : MonoBehaviour
         }
         if (toMax)
         {
-            // Maximum upgrade goes to one below the tier count, so the top tier is reached only by
-            // single steps.
-            ChangeTier(maxTiers - 1);
+            // Maximum upgrade goes straight to the top tier.
+            ChangeTier(maxTiers);
         }
         else
         {

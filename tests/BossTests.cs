@@ -171,4 +171,22 @@ public class BossTests
 		Assert.Equal(100, BonusScoreManager.ApplyTimeBonusPoints(40, 16, 32, 2000, 100));
 		Assert.Equal(5150, TSGSystem.player.score);
 	}
+
+	class CountedWaves : FiringSequence
+	{
+		public int waves;
+		public override void FireWave(string projectileName, int bullets, float spread, float fireAngle, bool targetPlayer, bool fireClockwise) { waves++; }
+	}
+
+	[Fact]
+	public void AFanWithNoDelaySpreadsItsWavesOverItsDuration()
+	{
+		Play.Start();
+		Engine.LoadFirstScene("TSG_1");
+		Play.Frames(2);
+		CountedWaves fan = new CountedWaves();
+		fan.Setup("bulletA", 6, 1, FiringSequence.TARGETEDSTREAM, Vector3.zero, 60, 2, fireDelay: 0);
+		while (fan.UpdateSequence()) Engine.RunFor(0.02f);
+		Assert.InRange(fan.waves, 2, 3);
+	}
 }

@@ -48,13 +48,35 @@ public class LevelTests
 		gatling.Downgrade();
 		Assert.Equal(1, gatling.curTier);
 		gatling.Upgrade(true);
-		Assert.Equal(2, gatling.curTier);
+		Assert.Equal(3, gatling.curTier);
 
 		player.TakeWeapon("seeker");
 		Assert.Equal("seeker", player.curWeapon.behaviorName);
+		// Three seekers fan out evenly around the aim.
+		HomingBulletBehavior[] before = Object.FindObjectsOfType(typeof(HomingBulletBehavior)).Cast<HomingBulletBehavior>().Where(b => b.IsAlive()).ToArray();
+		player.curWeapon.Fire("bulletE", 0, 0, 0, 0, 1, 3);
+		float[] angles = Object.FindObjectsOfType(typeof(HomingBulletBehavior)).Cast<HomingBulletBehavior>().Where(b => b.IsAlive() && !before.Contains(b)).Select(b => Mathf.Round(b.transform.localEulerAngles.y)).OrderBy(a => a).ToArray();
+		Assert.Equal(new[] { 0f, 10f, 350f }, angles);
 		Assert.Same(gatling, player.altWeapon);
 		player.SwapWeapons();
 		Assert.Same(gatling, player.curWeapon);
+	}
+
+	[Fact]
+	public void AVortexHoldsUpToItsCapAndComesBackFromThePoolEmpty()
+	{
+		StartLevel("TSG_2");
+		VortexBehavior vortex = (VortexBehavior)Recycler.RecyclePrefab("bulletV");
+		vortex.absorbCap = 12;
+		vortex.Revive();
+		vortex.Explode();
+		for (int i = 0; i < 12; i++) vortex.CollectBullet((ProjectileBehavior)Recycler.RecyclePrefab("bulletA"));
+		Assert.Equal(12, vortex.collectedBullets.Count(b => b != null));
+
+		vortex.Kill();
+		vortex.Revive();
+		Play.Frames(2);
+		Assert.DoesNotContain(Engine.log, line => line.Contains("Exception"));
 	}
 
 	[Fact]
@@ -139,6 +161,17 @@ public class LevelTests
 		for (int frame = 0; frame < 240 && members.Any(e => e.IsAlive()); frame++) Play.Frames(1);
 		Assert.All(members, e => Assert.False(e.IsAlive()));
 		Assert.False(leaving.IsAlive());
+
+		// A blinking enemy's jump lands in the upper half of the view.
+		EnemyGroup blinkers = Recycler.RecycleGroup<EnemyGroup>();
+		blinkers.Setup("enemyC", 1, EnemyGroup.MoveType.Individual, EnemyGroup.SpawnShape.Point, false);
+		blinkers.SetSpawn(new Vector2(0.5f, 0.5f));
+		blinkers.Revive();
+		BlinkingEnemyBehavior blinker = blinkers.GetComponentsInChildren<BlinkingEnemyBehavior>()[0];
+		blinker.OnMoveAction(null);
+		blinker.AnimCompleted();
+		float bottom = TSGSystem.GetBottomCameraEdge(), top = TSGSystem.GetTopCameraEdge();
+		Assert.InRange(blinker.transform.position.z, (bottom + top) / 2, top);
 	}
 
 	const string ShortSong = @"<song tempo=""480"">
