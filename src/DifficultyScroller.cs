@@ -149,7 +149,7 @@ public class DifficultyScroller : MonoBehaviour {
 					else if(t.fingerId == touch.fingerId)
 					{
 						// After grabbing, only the same finger moves it until it lifts.
-						if(t.phase == TouchPhase.Ended)
+						if(t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
 							beingTouched = false;
 						else
 							touch = t;

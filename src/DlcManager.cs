@@ -133,6 +133,7 @@ public class DlcManager : MonoBehaviour
 		currentDownloadProgress[ 2 ] = 0.67f;
 		
 		downloadInProgress = true;
+		downloadCancelled = false;
 		
 		for( int i = 0; i < downloadUrl.Length; ++i )
 		{
@@ -182,6 +183,8 @@ public class DlcManager : MonoBehaviour
 				}
 				downloadSuccessful = false;
 				totalDownloadProgress = 0;
+				downloadInProgress = false;
+				download.Dispose();
 				yield break;
 			}
 			

@@ -286,10 +286,14 @@ public class InfoSetup : MonoBehaviour
 				}
 			
 			//Turn on the isFocused for the very first ones.
-				weaponTextures [0].toggle (true);
-				pickupTextures [0].toggle (true);
-				enemyTextures [0].toggle (true);
-				bossTextures [0].toggle (true);
+				if (weaponTextures.Count > 0)
+						weaponTextures [0].toggle (true);
+				if (pickupTextures.Count > 0)
+						pickupTextures [0].toggle (true);
+				if (enemyTextures.Count > 0)
+						enemyTextures [0].toggle (true);
+				if (bossTextures.Count > 0)
+						bossTextures [0].toggle (true);
 		}
 		//Destroys all windows calls hide at the end.
 		private void destroyWindows (bool hide)

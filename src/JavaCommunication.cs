@@ -31,6 +31,9 @@ public class JavaCommunication : MonoBehaviour {
             // The host activity class must expose shareGame taking the current Activity, or this
             // call fails at runtime.
             BB.Call("shareGame",obj_Activity);
+            obj_Activity.Dispose();
+            cls_UnityPlayer.Dispose();
+            BB.Dispose();
 		}
 	}
 	
@@ -43,6 +46,9 @@ public class JavaCommunication : MonoBehaviour {
             // Argument order is text first, then the Activity; the Java method signature must
             // match.
             BB.Call("shareText", text, obj_Activity);
+            obj_Activity.Dispose();
+            cls_UnityPlayer.Dispose();
+            BB.Dispose();
 		}
 	}
 	
@@ -53,6 +59,9 @@ public class JavaCommunication : MonoBehaviour {
             AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");			
             BB.Call("shareTextOnPage", text,  obj_Activity);
+            obj_Activity.Dispose();
+            cls_UnityPlayer.Dispose();
+            BB.Dispose();
 		}
 	}
 	

@@ -138,6 +138,7 @@ public class LevelSelectionReference : MonoBehaviour {
                 hidden = true;
                 button.gameObject.active = false;
                 purchaseButton.gameObject.active = false;
+                lockButton.gameObject.active = false;
                 purchaseText.active = false;
                 levelLock.active = false;
                 back.active = false;

@@ -68,7 +68,7 @@ public class LevelSelectionScroller : MonoBehaviour {
 				transform.position = new Vector3((float)center.x/Screen.width, .8f, transform.position.z);
 				nubOffset = Vector2.zero;
 				offsetY = .8f;
-				center.y = .8f;
+				center.y = .8f*Screen.height;
 				currentDLC = holder.dlcSelection;
 			}
 		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
@@ -78,7 +78,7 @@ public class LevelSelectionScroller : MonoBehaviour {
 				// until it lifts.
 				if (beingTouched) {
 					if (t.fingerId == touch.fingerId) {
-						if (t.phase == TouchPhase.Ended) { // we have to re-touch :(
+						if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) { // we have to re-touch :(
 							beingTouched = false;
 						}
 						else

@@ -131,9 +131,11 @@ public class LocalScoresManager : MonoBehaviour
 			
 		}
 		
-		// Past 50 entries the lowest score, at index 0, is dropped.
+		// Past 50 entries the lowest score, at index 0, is dropped, and the new entry moves down
+		// one place from the bottom.
 		if(_scoreList.Count > 50)
 		{
+			_playerRank--;
 			_nameList.RemoveRange(0,1);
 			_killsList.RemoveRange(0,1);
 			_scoreList.RemoveRange(0,1);

@@ -191,7 +191,7 @@ public class ScoreboardManager : MonoBehaviour
 		HideLoading();
 		hasDrawnGlobalScores = true;
 		
-		string[] rankings = globalScoresData.Split(':');
+		string[] rankings = globalScoresData.Split(new char[] {':'}, System.StringSplitOptions.RemoveEmptyEntries);
 		
 		global_ranksData.text = string.Empty;
 		global_namesData.text = string.Empty;
@@ -206,9 +206,8 @@ public class ScoreboardManager : MonoBehaviour
 		}
 		
 		for (int i = 0; i < rankings.Length; i++) {
-			// Each entry is "name,score" as built by ParseAndroidHighScores; a name containing a
-			// comma or colon shifts the fields. An empty input string still gives one entry, which
-			// then fails on t[1].
+			// Each entry is "name,score" as built by ParseAndroidHighScores, which keeps commas and
+			// colons out of the names. An empty input string gives no entries.
 			string[] t = rankings[i].Split(',');
 			
 			// The last character of each score field is the difficulty digit and the one before it
@@ -466,7 +465,7 @@ public class ScoreboardManager : MonoBehaviour
 		{
 			AndroidJavaObject hs = lb.Call<AndroidJavaObject>("get", new object[]{i});
 			AndroidJavaObject u = hs.Get<AndroidJavaObject>("user");
-			string name = u.Get<string>("name");
+			string name = u.Get<string>("name").Replace(',', ' ').Replace(':', ' ');
 			long score =  hs.Get<long>("score");
 			// Entries are "name,score" joined by ":" with no trailing separator, the format
 			// GatherAndDrawGlobals splits on. Zero scores give an empty string.
@@ -475,7 +474,10 @@ public class ScoreboardManager : MonoBehaviour
 			if(i < (s-1)) {
 				localGlobalScoresData += ":";
 			}
+			u.Dispose();
+			hs.Dispose();
 		}
+		lb.Dispose();
 		return localGlobalScoresData;	
 	}
 	

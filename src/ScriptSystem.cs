@@ -94,7 +94,7 @@ public class ScriptSystem : MonoBehaviour
 							}
 					}
 					else if (touch.fingerId == this.touch.fingerId) {
-						if (touch.phase == TouchPhase.Ended) {
+						if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
 							beingTouched = false; }
 						else { this.touch = touch; }
 					}

@@ -235,6 +235,9 @@ public class UnlockManager : MonoBehaviour
 		}
 		else	// then this player has used the app before, and we need to be careful about which XMLs we should add
 		{
+			string[] savedVersionStrings = savedVersionStr.Split('.');
+			int savedVersionMajor = int.Parse(savedVersionStrings[0]);
+			int savedVersionMinor = int.Parse(savedVersionStrings[1]);
 			foreach(KeyValuePair<string, LevelSelectionBlueprint[]> kvp in newLevelsByReleaseNumberDict)
 			{
 				string levelReleaseString = kvp.Key;
@@ -243,7 +246,7 @@ public class UnlockManager : MonoBehaviour
 				int levelVersionMinor = int.Parse(levelVersionStrings[1]);
 				
 				// we only want to add the levels from this list where their version number is greater than the version number we have saved
-				if(levelVersionMajor > appVersionMajor || (levelVersionMajor == appVersionMajor && levelVersionMinor > appVersionMinor))
+				if(levelVersionMajor > savedVersionMajor || (levelVersionMajor == savedVersionMajor && levelVersionMinor > savedVersionMinor))
 				{
 					foreach(LevelSelectionBlueprint blueprint in kvp.Value)
 					{

@@ -39,6 +39,6 @@ public class WasabiCaller : MonoBehaviour {
 	}
 
 	public bool hasBeenRated() {
-		return jo.Call<bool>("hasVoted", unityObject);
+		return Application.platform == RuntimePlatform.Android && jo.Call<bool>("hasVoted", unityObject);
 	}
 }

@@ -103,11 +103,11 @@ public class XCodeCommunication : MonoBehaviour  {
 	}
 	
 	static public void FacebookShareWithText(string text, bool shareToBoom){
-		// Every occurrence is replaced, and the replacement runs on all platforms, before the
+		// Every occurrence is tagged once, and the replacement runs on all platforms, before the
 		// platform check. A null text throws here even off iOS. Text that already holds
-		// "@Boomblastica" becomes "@@Boomblastica".
+		// "@Boomblastica" keeps a single tag.
 		if(text.Contains ("Boomblastica")){
-			text = text.Replace ("Boomblastica", "@Boomblastica");
+			text = text.Replace ("@Boomblastica", "Boomblastica").Replace ("Boomblastica", "@Boomblastica");
 		}
 		if(Application.platform == RuntimePlatform.IPhonePlayer)
 			_fbShareWithText(text, shareToBoom);

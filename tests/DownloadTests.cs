@@ -49,6 +49,8 @@ public class DownloadTests
 	public void DownloadingALevelFetchesItsThreeBundlesAsTheProgressRises()
 	{
 		DlcManager dlc = StartWithDlcFolder();
+		// A cancel with nothing downloading does not stop the next download.
+		dlc.CancelDownload();
 		dlc.StartCoroutine(dlc.DownloadLevelBundles("Scene3"));
 		List<float> progress = new List<float>();
 		for (int frame = 0; frame < 200 && dlc.GetDownloadInProgress(); frame++)
@@ -84,5 +86,10 @@ public class DownloadTests
 		Assert.False(dlc.AllBundlesCached("TSG_3", true));
 		Play.Frames(20);
 		Assert.Equal(stoppedAt, dlc.GetTotalDownloadProgress());
+
+		// A level the server does not hold fails and leaves no download running.
+		dlc.StartCoroutine(dlc.DownloadLevelBundles("TSG_4"));
+		Play.Frames(20);
+		Assert.False(dlc.GetDownloadInProgress());
 	}
 }

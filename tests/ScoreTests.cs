@@ -88,7 +88,7 @@ public class ScoreTests
 		Assert.Equal(50, scores.Length);
 		Assert.Equal(scores.OrderBy(s => s), scores);
 		Assert.Equal(30, scores[0]);
-		Assert.Equal("26th", LocalScoresManager.ReturnPlayerPosition());
+		Assert.Equal("27th", LocalScoresManager.ReturnPlayerPosition());
 
 		System.Reflection.FieldInfo rank = typeof(LocalScoresManager).GetField("_playerRank", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 		LocalScoresManager._scoreList.Clear();
@@ -122,5 +122,14 @@ public class ScoreTests
 		string[] stars = Program.DescribeScreen().Where(line => line.Contains(" star ")).ToArray();
 		Assert.Contains(stars, line => line.StartsWith("texture crazy star"));
 		Assert.Contains(stars, line => line.StartsWith("texture hard star"));
+
+		// A name with a comma or colon keeps its own row; a leaderboard with no scores draws none.
+		AndroidJavaObject user = new AndroidJavaObject(new System.Collections.Generic.Dictionary<string, object> { { "name", "Jo, the: Best" } });
+		AndroidJavaObject entry = new AndroidJavaObject(new System.Collections.Generic.Dictionary<string, object> { { "user", user }, { "score", 5021L } });
+		manager.GatherAndDrawGlobals(manager.ParseAndroidHighScores(new AndroidJavaObject(new System.Collections.Generic.List<object> { entry })));
+		Assert.Equal("Jo  the  Best\n\n", manager.global_namesData.text);
+		Assert.Equal("50\n\n", manager.global_scoreData.text);
+		manager.GatherAndDrawGlobals("");
+		Assert.Equal("", manager.global_ranksData.text);
 	}
 }
