@@ -174,8 +174,8 @@ public class BossTests
 
 	class CountedWaves : FiringSequence
 	{
-		public int waves;
-		public override void FireWave(string projectileName, int bullets, float spread, float fireAngle, bool targetPlayer, bool fireClockwise) { waves++; }
+		public int fired;
+		public override void FireWave(string projectileName, int bullets, float spread, float fireAngle, bool targetPlayer, bool fireClockwise) { fired++; }
 	}
 
 	[Fact]
@@ -187,6 +187,6 @@ public class BossTests
 		CountedWaves fan = new CountedWaves();
 		fan.Setup("bulletA", 6, 1, FiringSequence.TARGETEDSTREAM, Vector3.zero, 60, 2, fireDelay: 0);
 		while (fan.UpdateSequence()) Engine.RunFor(0.02f);
-		Assert.InRange(fan.waves, 2, 3);
+		Assert.InRange(fan.fired, 2, 3);
 	}
 }
