@@ -203,9 +203,6 @@ public class UnlockManager : MonoBehaviour
 		reader.Close();
 		
 		string latestAppRelease = "1.01";		
-		string[] appVersionStrings = latestAppRelease.Split('.');		
-		int appVersionMajor = int.Parse(appVersionStrings[0]);
-		int appVersionMinor = int.Parse(appVersionStrings[1]);
 		XmlNode parentElement = xmlDoc.SelectSingleNode("xml/DLCs");
 				
 		string savedVersionStr = PlayerPrefs.GetString("currentVersion", "notFound");

@@ -194,6 +194,7 @@ public class LevelTests
 		TSGSystem system = TSGSystem.GetInstance();
 		system.songXML = new TextAsset { name = "TSG_1", text = ShortSong };
 		Play.Frames(2);
+		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 		Assert.Equal(1, SongManager.GetCurVerse());
 		Assert.Equal("verse1", SongManager.GetBaselineSoundChannel().clip.name);
 		// The group exits at the verse's second measure, half a second in at tempo 480.
@@ -213,7 +214,6 @@ public class LevelTests
 		Assert.False(system.resultsScreen.active);
 
 		Engine.RunFor(1);
-		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 		Assert.True(system.resultsScreen.active);
 		Assert.Contains(Engine.log, line => line.Contains("The song is over"));
 	}
