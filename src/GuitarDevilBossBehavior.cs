@@ -300,72 +300,72 @@ public class GuitarDevilBossBehavior : BossBehavior {
 			actionState = BossBehavior.SHOOTING;
 			curSequence = new FiringSequence();
 			
-			string pr = action.element.GetAttribute("projectile");
-			string bc = action.element.GetAttribute("bulletCount");
-			string sa = action.element.GetAttribute("spreadAngle");
-			string ic = action.element.GetAttribute("clockwise");
-			string fd = action.element.GetAttribute("fireDelay");
-			string fp = action.element.GetAttribute("fireAtPlayer");
-			string iac = action.element.GetAttribute("firingAngle");
-			string now = action.element.GetAttribute("numberOfWaves");
-			string fdpb = action.element.GetAttribute("fireDelayPerBeat");
-			string cba = action.element.GetAttribute("cloneBulletAmount");
-			string cbd = action.element.GetAttribute("cloneBulletDisplacement");
-			string ps = action.element.GetAttribute("pulseScale");
-			string pl = action.element.GetAttribute("pulseLife");
-			string ss = action.element.GetAttribute("speedScale");
+			string projectile = action.element.GetAttribute("projectile");
+			string bulletCount = action.element.GetAttribute("bulletCount");
+			string spreadAngle = action.element.GetAttribute("spreadAngle");
+			string clockwise = action.element.GetAttribute("clockwise");
+			string fireDelay = action.element.GetAttribute("fireDelay");
+			string fireAtPlayer = action.element.GetAttribute("fireAtPlayer");
+			string firingAngle = action.element.GetAttribute("firingAngle");
+			string numberOfWaves = action.element.GetAttribute("numberOfWaves");
+			string fireDelayPerBeat = action.element.GetAttribute("fireDelayPerBeat");
+			string cloneBulletAmount = action.element.GetAttribute("cloneBulletAmount");
+			string cloneBulletDisplacement = action.element.GetAttribute("cloneBulletDisplacement");
+			string pulseScale = action.element.GetAttribute("pulseScale");
+			string pulseLife = action.element.GetAttribute("pulseLife");
+			string speedScale = action.element.GetAttribute("speedScale");
 			
-			if(pr == string.Empty) {
-				pr = "bulletA";
+			if(projectile == string.Empty) {
+				projectile = "bulletA";
 			}
-			if(bc == string.Empty) {
-				bc = "1";
+			if(bulletCount == string.Empty) {
+				bulletCount = "1";
 			}
-			if(sa == string.Empty) {
-				sa = "0";
+			if(spreadAngle == string.Empty) {
+				spreadAngle = "0";
 			}
-			if(ic == string.Empty) {
-				ic = "true";
+			if(clockwise == string.Empty) {
+				clockwise = "true";
 			}
-			if(fd == string.Empty) {
-				fd = "1";
+			if(fireDelay == string.Empty) {
+				fireDelay = "1";
 			}
-			if(fp == string.Empty) {
-				fp = "false";
+			if(fireAtPlayer == string.Empty) {
+				fireAtPlayer = "false";
 			}
-			if(iac == string.Empty) {
-				iac = "180";
+			if(firingAngle == string.Empty) {
+				firingAngle = "180";
 			}
-			if(now == string.Empty) {
-				now = "1";
+			if(numberOfWaves == string.Empty) {
+				numberOfWaves = "1";
 			}
-			if(fdpb == string.Empty) {
-				fdpb = "0";
+			if(fireDelayPerBeat == string.Empty) {
+				fireDelayPerBeat = "0";
 			}
-			if(cba == string.Empty) {
-				cba = "1";
+			if(cloneBulletAmount == string.Empty) {
+				cloneBulletAmount = "1";
 			}
-			if(cbd == string.Empty) {
-				cbd = "0";
+			if(cloneBulletDisplacement == string.Empty) {
+				cloneBulletDisplacement = "0";
 			}
-			if(ps == string.Empty) {
-				ps = "1.0";
+			if(pulseScale == string.Empty) {
+				pulseScale = "1.0";
 			}
-			if(pl == string.Empty) {
-				pl = "-1.0";
+			if(pulseLife == string.Empty) {
+				pulseLife = "-1.0";
 			}
-			if(ss == string.Empty) {
-				ss = "1";
+			if(speedScale == string.Empty) {
+				speedScale = "1";
 			}
 			
-			float delayPerBeat = System.Convert.ToSingle(fdpb) / SongManager.GetBeatsPerSecond();
-			float fireDelay = (int.Parse(bc) * delayPerBeat);
+			float fireDelaySeconds = System.Convert.ToSingle(fireDelayPerBeat) / SongManager.GetBeatsPerSecond();
+			float fireTime = (int.Parse(bulletCount) * fireDelaySeconds);
 			
-			curSequence.Setup(pr, System.Convert.ToInt32(bc),  fireDelay, FiringSequence.TARGETEDSTREAM, transform.position,
-				System.Convert.ToSingle(sa), System.Convert.ToInt32(now), 0, System.Convert.ToSingle(pl),
-				System.Convert.ToSingle(ps),1, 0, System.Convert.ToBoolean(ic), System.Convert.ToBoolean(fp), 
-				System.Convert.ToSingle(iac), delayPerBeat, System.Convert.ToInt32(cba), 
-				System.Convert.ToInt32(cbd), System.Convert.ToSingle(ss));
+			curSequence.Setup(projectile, System.Convert.ToInt32(bulletCount),  fireTime, FiringSequence.TARGETEDSTREAM, transform.position,
+				System.Convert.ToSingle(spreadAngle), System.Convert.ToInt32(numberOfWaves), 0, System.Convert.ToSingle(pulseLife),
+				System.Convert.ToSingle(pulseScale),1, 0, System.Convert.ToBoolean(clockwise), System.Convert.ToBoolean(fireAtPlayer), 
+				System.Convert.ToSingle(firingAngle), fireDelaySeconds, System.Convert.ToInt32(cloneBulletAmount), 
+				System.Convert.ToInt32(cloneBulletDisplacement), System.Convert.ToSingle(speedScale));
 			
 			firingSequence = true;
 			// Seeds the time at which the firing point first advances.

@@ -447,14 +447,14 @@ public class JackFrostBossBehavior: BossBehavior
 					speedScale = "1";
 				
 				// fireDelayPerBeat over beats per second. For example, 0.5 / 2 = 0.25, and with
-				// bulletCount 3, canFire = 0.75.
-				float val = Convert.ToSingle(fireDelayPerBeat) / SongManager.GetBeatsPerSecond();
-				float canFire = int.Parse(bulletCount) * val;
+				// bulletCount 3, fireTime = 0.75.
+				float fireDelaySeconds = Convert.ToSingle(fireDelayPerBeat) / SongManager.GetBeatsPerSecond();
+				float fireTime = int.Parse(bulletCount) * fireDelaySeconds;
 			
-				curSequence.Setup(projectile, Convert.ToInt32(bulletCount), canFire,
+				curSequence.Setup(projectile, Convert.ToInt32(bulletCount), fireTime,
 				FiringSequence.TARGETEDSTREAM, transform.position, Convert.ToSingle(spreadAngle),
 				Convert.ToInt32(numberOfWaves), 0, Convert.ToSingle(pulseLife), Convert.ToSingle(pulseScale),
-				1, 0, Convert.ToBoolean(clockwise), Convert.ToBoolean(fireAtPlayer), Convert.ToSingle(firingAngle), val,
+				1, 0, Convert.ToBoolean(clockwise), Convert.ToBoolean(fireAtPlayer), Convert.ToSingle(firingAngle), fireDelaySeconds,
 				Convert.ToInt32(cloneBulletAmount), Convert.ToInt32(cloneBulletDisplacement), Convert.ToSingle(speedScale));
 			
 				firingSequence = true;

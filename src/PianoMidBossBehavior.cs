@@ -240,14 +240,14 @@ public class PianoMidBossBehavior : BossBehavior
 		if(speedScale == string.Empty)
 			speedScale = "1";
 
-		float val = Convert.ToSingle(fireDelayPerBeat) / SongManager.GetBeatsPerSecond();
-		float canFire = int.Parse(bulletCount) * val;
+		float fireDelaySeconds = Convert.ToSingle(fireDelayPerBeat) / SongManager.GetBeatsPerSecond();
+		float fireTime = int.Parse(bulletCount) * fireDelaySeconds;
 		
 		curSequence = new FiringSequence();
-		curSequence.Setup(projectile, Convert.ToInt32(bulletCount), canFire, 
+		curSequence.Setup(projectile, Convert.ToInt32(bulletCount), fireTime, 
 		FiringSequence.TARGETEDSTREAM, transform.position, Convert.ToSingle(spreadAngle), 
 		Convert.ToInt32(numberOfWaves), 0, Convert.ToSingle(pulseLife), Convert.ToSingle(pulseScale), 
-		1, 0, Convert.ToBoolean(clockwise), Convert.ToBoolean(fireAtPlayer), Convert.ToSingle(firingAngle), val, Convert.ToInt32(cloneBulletAmount),
+		1, 0, Convert.ToBoolean(clockwise), Convert.ToBoolean(fireAtPlayer), Convert.ToSingle(firingAngle), fireDelaySeconds, Convert.ToInt32(cloneBulletAmount),
 		Convert.ToInt32(cloneBulletDisplacement), Convert.ToSingle(speedScale));
 
 		firingSequence = true;

@@ -340,7 +340,7 @@ public class VampOrganBossBehavior : BossBehavior
 			string firingAngle = action.element.GetAttribute("firingAngle");
 			string numberOfWaves = action.element.GetAttribute("numberOfWaves");
 			string fireDelayPerBeat = action.element.GetAttribute("fireDelayPerBeat");
-			string cloloneBulletAmount = action.element.GetAttribute("cloneBulletAmount");
+			string cloneBulletAmount = action.element.GetAttribute("cloneBulletAmount");
 			string cloneBulletDisplacement = action.element.GetAttribute("cloneBulletDisplacement");
 			string pulseScale = action.element.GetAttribute("pulseScale");
 			string pulseLife = action.element.GetAttribute("pulseLife");
@@ -355,7 +355,7 @@ public class VampOrganBossBehavior : BossBehavior
 			if( firingAngle == string.Empty ) firingAngle = "180";
 			if( numberOfWaves == string.Empty ) numberOfWaves = "1";
 			if( fireDelayPerBeat == string.Empty ) fireDelayPerBeat = "0";
-			if( cloloneBulletAmount == string.Empty ) cloloneBulletAmount = "1";
+			if( cloneBulletAmount == string.Empty ) cloneBulletAmount = "1";
 			if (cloneBulletDisplacement == string.Empty) cloneBulletDisplacement = "0";
 			if (pulseScale == string.Empty) pulseScale = "1.0";
 			if (pulseLife == string.Empty) pulseLife = "-1.0";
@@ -369,7 +369,7 @@ public class VampOrganBossBehavior : BossBehavior
 					System.Convert.ToSingle(spreadAngle), System.Convert.ToInt32(numberOfWaves), 0, System.Convert.ToSingle(pulseLife), System.Convert.ToSingle(pulseScale),
 					1, 0, System.Convert.ToBoolean(clockwise),System.Convert.ToBoolean(fireAtPlayer),
 					System.Convert.ToSingle(firingAngle), fireDelaySeconds,
-					System.Convert.ToInt32(cloloneBulletAmount), System.Convert.ToInt32(cloneBulletDisplacement), System.Convert.ToSingle(speedScale) );
+					System.Convert.ToInt32(cloneBulletAmount), System.Convert.ToInt32(cloneBulletDisplacement), System.Convert.ToSingle(speedScale) );
 			firingSequence = true;
 			
 			// This seeds the first due time, so the point rotation in FixedUpdate waits for the
