@@ -145,7 +145,7 @@ public class EnemyGroup : RecyclableGroup
 		leader = null;
 		bool isFirst = true;
 
-	int timeCream = 0;
+	int nextTrainStartTime = 0;
 		
 		for (int i = 0; i < maxMemberCount; i++)
 		{
@@ -213,8 +213,8 @@ public class EnemyGroup : RecyclableGroup
 			// TRAIN - group path based movement parameters
 			if(groupMoveType == MoveType.Train)
 			{
-				obj.trainStartTime = timeCream;
-				timeCream++;
+				obj.trainStartTime = nextTrainStartTime;
+				nextTrainStartTime++;
 			}
 		}
 

@@ -17,7 +17,7 @@ public class PianoMidBossBehavior : BossBehavior
 	
 	private bool locked = false;
 	private bool rightDir;
-	private float speeder = 1;
+	private float accelerationMultiplier = 1;
 	
 	private Transform myTransform;
 	private float myWidth;
@@ -58,7 +58,7 @@ public class PianoMidBossBehavior : BossBehavior
 				moveDir.x = -400f;
 		}
 		
-		velocity += moveDir.normalized * acceleration * Time.fixedDeltaTime * speeder;
+		velocity += moveDir.normalized * acceleration * Time.fixedDeltaTime * accelerationMultiplier;
 		
 		if(velocity.magnitude > maxSpeed)
 		{
@@ -85,35 +85,35 @@ public class PianoMidBossBehavior : BossBehavior
 		myTransform.Translate(velocity * Time.fixedDeltaTime);
 		Vector3 myPos = myTransform.position;
 		
-		bool temp2 = false;
+		bool clamped = false;
 		// Clamping zeroes that axis's velocity so the built-up speed can't push the boss out
 		// again.
 		if(myPos.x > moveBounds.width)
 		{
 			myPos.x = moveBounds.width;
 			velocity.x = 0;
-			temp2 = true;
+			clamped = true;
 		}
 		else if(myPos.x < moveBounds.x)
 		{
 			myPos.x = moveBounds.x;
 			velocity.x = 0;
-			temp2 = true;
+			clamped = true;
 		}
 		if(myPos.z > moveBounds.y)
 		{
 			myPos.z = moveBounds.y;
 			velocity.z = 0;
-			temp2 = true;
+			clamped = true;
 		}
 		else if(myPos.z < moveBounds.height)
 		{
 			myPos.z = moveBounds.height;
 			velocity.z = 0;
-			temp2 = true;
+			clamped = true;
 		}
 		
-		if(temp2)
+		if(clamped)
 		{
 			myTransform.position = myPos;
 		}
@@ -168,13 +168,13 @@ public class PianoMidBossBehavior : BossBehavior
 		if(locked)
 		{
 			maxSpeed = 400f;
-			speeder = 1;
+			accelerationMultiplier = 1;
 			locked = false;
 		}
 		else
 		{
 			maxSpeed = 600f;
-			speeder = 2;
+			accelerationMultiplier = 2;
 			// Range(0, 5) yields 0 to 4, so left is chosen 3 times in 5.
 			if(UnityEngine.Random.Range(0, 5) <= 2)
 			{

@@ -109,13 +109,13 @@ public class PumpkinCatapultBehavior : SingleUseBehavior
             bTransform.localPosition = transform.localPosition;
             // The int overload of Random.Range is used, so X is a whole number in -120 to 119 and
             // Y one in 150 to 449.
-            float randomXOffest = Random.Range(-120, 120); // Create a random offset for where the pumpkin will explode
+            float randomXOffset = Random.Range(-120, 120); // Create a random offset for where the pumpkin will explode
             float randomYOffset = Random.Range(150, 450); // also a random y offset
             playerObject = TSGSystem.player.gameObject; // Get the player object
             Vector3 playerPosition = playerObject.transform.position; // Get the player's position for good measure
             // Subtracts the X offset and adds the Y offset to Z, placing the target ahead of the
             // player; e.g. with the player at (0,0,0), offsets 40 and 300 give (-40,0,300).
-            Vector3 randomPosition = new Vector3(playerPosition.x - randomXOffest,
+            Vector3 randomPosition = new Vector3(playerPosition.x - randomXOffset,
                                             playerPosition.y,
                                             playerPosition.z + randomYOffset); // Offset the player's position by these values
             pumpkinBehavior.SetReferences(randomPosition, radius, enemyLayerMask); // Use this random position instead of the enemy position

@@ -183,16 +183,16 @@ public class Recycler{
 		}
 		
 		//Load Objects that we must always have on hand from the Resources/Prefabs/MustLoadables folder.
-		UnityEngine.Object[] muchLoadedObjects = Resources.LoadAll("Prefabs/MustLoadables", typeof(RecyclableBehavior));
+		UnityEngine.Object[] mustLoadables = Resources.LoadAll("Prefabs/MustLoadables", typeof(RecyclableBehavior));
 		
-		foreach(RecyclableBehavior muchLoadedObject in muchLoadedObjects){
+		foreach(RecyclableBehavior mustLoadable in mustLoadables){
 			//Handle error cases
-			if(muchLoadedObject == null) continue;
+			if(mustLoadable == null) continue;
 			
 			//Configure our prefab
-			prefabMap.Add(muchLoadedObject.tag, muchLoadedObject.gameObject);
-			deadObjectPoolDict.Add(muchLoadedObject.tag, new HashSet<RecyclableBehavior>());
-			livingObjectPoolDict.Add(muchLoadedObject.tag, new HashSet<RecyclableBehavior>());
+			prefabMap.Add(mustLoadable.tag, mustLoadable.gameObject);
+			deadObjectPoolDict.Add(mustLoadable.tag, new HashSet<RecyclableBehavior>());
+			livingObjectPoolDict.Add(mustLoadable.tag, new HashSet<RecyclableBehavior>());
 		}
 		
 		initialized = true;

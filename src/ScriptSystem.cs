@@ -242,31 +242,31 @@ public class ScriptSystem : MonoBehaviour
 	}
 	
 	private void NextScene() { 
-		bool emptyBool = true;
+		bool allTextShown = true;
 		if(iScene <= scenes.Count-1) {
 			if(skip2) {
 				if(iScene+1<text.Count) {
 					if(iText1<text[iScene].Length || iText2<text[iScene+1].Length) {
-						emptyBool = false;
+						allTextShown = false;
 					}
 					iText1 = text[iScene].Length;
 					iText2 = text[iScene+1].Length;
 				}
 				else {
 					if(iText1<text[iScene].Length) {
-						emptyBool = false;
+						allTextShown = false;
 					}
 					iText1 = text[iScene].Length;
 				}
 			}
 			else {
 				if(iText1<text[iScene].Length) {
-					emptyBool = false;
+					allTextShown = false;
 				}
 				iText1 = text[iScene].Length;
 			}
 		}
-		if(emptyBool) {
+		if(allTextShown) {
 			isDoneTrans = false; }
 		
 		beingTouched = true; }

@@ -22,7 +22,7 @@ public class SuccubusMidBossBehavior : BossBehavior
 	/// Next health fraction that triggers a damage burst; it drops by 0.25 after each trigger, so
 	/// bursts fire below 75%, 50% and 25%.
 	/// </summary>
-	private float nerferhp = 0.75f;
+	private float nextBurstThreshold = 0.75f;
 
 	public override void Awake() {
         bossHPGUI.SyncName("Lillibacker");
@@ -118,8 +118,8 @@ public class SuccubusMidBossBehavior : BossBehavior
 		healthPercent = health / maxHealth;
 		// The health > 0 check keeps a killing hit from also starting a burst. Only one threshold
 		// is passed per hit, so a large hit that skips a quarter costs that burst.
-		if(healthPercent < nerferhp && health > 0) {
-			nerferhp -= 0.25f;
+		if(healthPercent < nextBurstThreshold && health > 0) {
+			nextBurstThreshold -= 0.25f;
 			actionState = SHOOTING;
 			mySprite.PlayAnim("shoot");
 			
