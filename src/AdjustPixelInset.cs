@@ -16,7 +16,7 @@ public class AdjustPixelInset : MonoBehaviour
 	{
 		myPixelOffset = guiText.pixelOffset;
 		
-		Vector2 adjustedOffset = myPixelOffset * ( (float) Screen.width / 768f );
+		Vector2 adjustedOffset = myPixelOffset * ( Screen.width / 768f );
 		Vector2 checkOffset = guiText.pixelOffset;
 		switch( pixelAdjustmentType )
 		{

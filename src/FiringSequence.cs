@@ -23,8 +23,8 @@ public class FiringSequence{
 	protected string bulletType = "bulletA";
 	
 	//used for pulse bullets only
-	protected float pulseBulletLife = 0.75f;
-	protected float pulseBulletScale = 2.0f;
+	protected float pulseBulletLife = PulseBulletBehavior.defLifetime;
+	protected float pulseBulletScale = PulseBulletBehavior.defMaxScale;
 	
 	//wave fire variables
 	protected int bullets;
@@ -185,7 +185,7 @@ public class FiringSequence{
 			fireAngle = GetAngleToPlayer(firingPoint);
 		}
 		
-		float subAngle = spread/(float)bullets;//really should call this partial angle
+		float subAngle = spread/bullets;//really should call this partial angle
 		
 		for( int i = 0; i < bullets; i++ ){
 			// Integer division centres the fan: 5 bullets at 10 degrees gives offsets -20 to 20.

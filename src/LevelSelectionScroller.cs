@@ -65,7 +65,7 @@ public class LevelSelectionScroller : MonoBehaviour {
 			// back to .8.
 			if(currentDLC != holder.dlcSelection){
 				holder.transform.position = new Vector3(holder.transform.position.x, 0f, holder.transform.position.z);
-				transform.position = new Vector3((float)center.x/Screen.width, .8f, transform.position.z);
+				transform.position = new Vector3(center.x/Screen.width, .8f, transform.position.z);
 				nubOffset = Vector2.zero;
 				offsetY = .8f;
 				center.y = .8f*Screen.height;
@@ -136,7 +136,7 @@ public class LevelSelectionScroller : MonoBehaviour {
 			// Three or fewer buttons fit without scrolling, so the nub is pinned at the top and
 			// the range is zero.
 			if(unlockManMaxY < 0.0f){
-				transform.position = new Vector3((float)center.x/Screen.width, 0.8f, transform.position.z);
+				transform.position = new Vector3(center.x/Screen.width, 0.8f, transform.position.z);
 				scrollable = false;
 				unlockManMaxY = 0.0f;
 			}
@@ -194,10 +194,10 @@ public class LevelSelectionScroller : MonoBehaviour {
 			
 			
 		if(scrollable){
-			transform.position = new Vector3((float)center.x/Screen.width, offsetY, transform.position.z);
+			transform.position = new Vector3(center.x/Screen.width, offsetY, transform.position.z);
 		}
 		else{
-			transform.position = new Vector3((float)center.x/Screen.width, .8f, transform.position.z);
+			transform.position = new Vector3(center.x/Screen.width, .8f, transform.position.z);
 		}
 			// At the top of the bar (scrollPercent 0) the holder sits at unlockManMaxY, and at the
 			// bottom it sits at 0.
@@ -234,16 +234,16 @@ public class LevelSelectionScroller : MonoBehaviour {
 			
 			 scrollPercent = (offsetY - .2f)/(.8f-.2f);
 			
- 			transform.localPosition = new Vector3((float)center.x/Screen.width, offsetY, transform.position.z);
+ 			transform.localPosition = new Vector3(center.x/Screen.width, offsetY, transform.position.z);
 			// mover botton to accordingly...
 			unlockManager.selectionHolder.transform.position = new Vector3(unlockManager.selectionHolder.transform.position.x, (unlockManMaxY)*(1-scrollPercent), unlockManager.selectionHolder.transform.position.z);
 			center.y = transform.position.y*Screen.height;
 			
 			if(scrollable){
-				transform.position = new Vector3((float)center.x/Screen.width, center.y/Screen.height, transform.position.z);
+				transform.position = new Vector3(center.x/Screen.width, center.y/Screen.height, transform.position.z);
 			}
 			else{
-				transform.position = new Vector3((float)center.x/Screen.width, .8f, transform.position.z);
+				transform.position = new Vector3(center.x/Screen.width, .8f, transform.position.z);
 			}
 			
 			// Each frame keeps 85% of the remaining offset, so the motion fades out until the

@@ -52,9 +52,9 @@ public class PumpkinProjectile : ProjectileBehavior
     public override void OnRevived()
     {
         UpdateEvent = SeekEnemy;
-        // Layer 11 is reapplied on each revive because the pooled object may have been left on
-        // another layer.
-        gameObject.layer = 11;
+        // The player bullet layer is reapplied on each revive because the pooled object may have
+        // been left on another layer.
+        gameObject.layer = BulletGroundingManager.PLAYER_BULLET_LAYER;
         if (mySprite != null) {
             mySprite.SetDrawLayer(spriteManager.GetNextDrawLayer(0));
             mySprite.hidden = false;

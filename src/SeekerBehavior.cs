@@ -9,7 +9,7 @@ public class SeekerBehavior : WeaponBehavior
     public override void Fire(string projectileName, float angle, float angleOffset, float posOffset, float duration, float projSize, int amount)
     {
         // An amount of 0 divides to infinity, but the loop then runs no times.
-        float spread = 30f / (float)amount;
+        float spread = 30f / amount;
         for (int i = 0; i < amount; ++i)
         {
             RecyclableBehavior b = Recycler.RecyclePrefab(projectileName);

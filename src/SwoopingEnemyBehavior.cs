@@ -33,7 +33,7 @@ public class SwoopingEnemyBehavior : EnemyBehavior {
             Vector3 thisPos = myTransform.position;
             myTransform.Translate((targetPosition.x - thisPos.x) / 25f, 0f, (targetPosition.z - thisPos.z) / 25f);
         }
-        if ((int)state == (int)EnemyState.Move)
+        if (state == EnemyState.Move)
         {
             float percent = 0f;
             // A zero duration would divide by zero; percent stays 0 and the enemy holds at its

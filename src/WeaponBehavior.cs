@@ -89,7 +89,7 @@ public class WeaponBehavior : MonoBehaviour
         {
             string projectileName = action.projectileName;
             float angle = action.angle;
-            float angleOffset = (float)action.offset;
+            float angleOffset = action.offset;
             int amount = action.amount;
             int durationMeasure = action.durationMeasure;
             float durationBeat = action.durationBeat;
