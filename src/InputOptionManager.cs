@@ -40,7 +40,7 @@ public class InputOptionManager : MonoBehaviour
 			inputOn = 1;
 		}
 		
-		IsGyroscopeOn = inputOn == 1 ? true : false;
+		IsGyroscopeOn = inputOn == 1;
 	}
 	
 	#endregion

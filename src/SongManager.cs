@@ -127,13 +127,13 @@ public class SongManager
                 }
                 else
                 {
-                    string platformify = "file://" + Application.dataPath + "/" + "DLCPackages/";
-                    platformify += "Android/";
+                    string packageDirectory = "file://" + Application.dataPath + "/" + "DLCPackages/";
+                    packageDirectory += "Android/";
 
-                    WWW www1 = new WWW(platformify + Application.loadedLevelName + "_musicPackage.unity3d");
-                    tempClips = www1.assetBundle.LoadAll();
-                    www1.assetBundle.Unload(false);
-                    www1.Dispose();
+                    WWW www = new WWW(packageDirectory + Application.loadedLevelName + "_musicPackage.unity3d");
+                    tempClips = www.assetBundle.LoadAll();
+                    www.assetBundle.Unload(false);
+                    www.Dispose();
                 }
             }
             else
