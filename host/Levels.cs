@@ -442,6 +442,13 @@ public static class Levels
 			Collider(core, 14);
 			Scenes.Add<VortexCollide>(core);
 		}
+		else if (kind == typeof(PulseBulletBehavior))
+		{
+			// Twice a shot's damage, so its fading damage turns shots back for most of its life, and
+			// fast enough that the shortest pulse (0.75 s) still goes 900 px, from the ship to the top.
+			bullet.damage = 2;
+			bullet.speed = 2400;
+		}
 		return Scenes.Prefab(go);
 	}
 

@@ -28,6 +28,17 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void WithThePulseTheShipKillsEnemies()
+	{
+		PlayerBehavior player = StartLevel("TSG_1");
+		player.TakeWeapon("pulse");
+
+		Engine.RunFor(20);
+
+		Assert.True(player.kills > 0);
+	}
+
+	[Fact]
 	public void WeaponTiersGoUpToTheSongsTopAndDownToOne()
 	{
 		PlayerBehavior player = StartLevel("TSG_1");
