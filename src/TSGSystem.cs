@@ -36,6 +36,7 @@ public class TSGSystem : MonoBehaviour
 
 	private static TSGSystem instance;
 	private static Vector3 cameraCentre;
+	private bool songEnded;
 
 	public TextAsset songXML;
 	public GameObject[] prefabs;
@@ -327,10 +328,16 @@ public class TSGSystem : MonoBehaviour
 	/// <summary>
 	/// The song is over: the player stops firing and the results come up: the level's top three,
 	/// its local table and the leaderboard, whose score field ends in the level's and the
-	/// difficulty's digits. Finishing alive unlocks the next level.
+	/// difficulty's digits. Finishing alive unlocks the next level. A death after the song is over
+	/// records nothing more.
 	/// </summary>
 	public void EndSong()
 	{
+		if (songEnded)
+		{
+			return;
+		}
+		songEnded = true;
 		Debug.Log("The song is over: score " + player.score + ", kills " + player.kills);
 		player.DisableFiring();
 		string level = ToLevelLoader.levelToLoad;

@@ -36,6 +36,12 @@ public class ScoreTests
 		Play.Start();
 		PlayToTheEnd(500, 5, 0);
 		Assert.True(Shows("text \"First!\" (Your Rank)"));
+		// A death after the song is over records nothing more.
+		TSGSystem.player.ReduceHealth(100);
+		Engine.RunFor(3);
+		Assert.True(TSGSystem.player.IsDying());
+		Assert.True(Shows("text \"500\\n0\\n0\" (Top Scores)"));
+		Assert.Single(PlayerPrefsX.GetIntArray("TSG_1_LOCAL_Score"));
 		PlayToTheEnd(300, 9, 1);
 		Engine.RunFor(1.5f);
 		Assert.True(Shows("text \"Second!\" (Your Rank)"));
